@@ -1,0 +1,18 @@
+namespace PrinoZa.Shared.Models.FieldGases
+{
+    public class GiveMeGasRequestModel
+    {
+        /// <summary>
+        /// RequestType chooses which of these three request lists the caller wants.
+        /// </summary>
+        public enum RequestTypes
+        {
+            Requests,
+            Orders,
+            Fulfilled
+        }
+
+        public int JobNumber { get; set; }
+        public RequestTypes RequestType { get; set; }
+    }
+}

@@ -1,0 +1,10 @@
+namespace PrinoZa.Shared.Models
+{
+    /// <summary>
+    /// One tool type name.
+    /// </summary>
+    public class FieldToolTypes
+    {
+        public string TOOLTYPE { get; set; }
+    }
+}
