@@ -211,7 +211,7 @@ namespace PrinoZa.Client.Utils
       var state = await Provider.GetAuthenticationStateAsync();
       ClaimsPrincipal user = state.User;
       var userAgent = await JS.InvokeAsync<string>("getUserAgent");
-      var email = new Shared.Models.EmailModel()
+      var email = new PrinoZa.Shared.Models.EmailModel()
       {
         sMessage = string.Join("\r\n", new string[]
         {

@@ -3,7 +3,8 @@ using System.ComponentModel;
 namespace PrinoZa.Shared.Models.FieldGases
 {
     /// <summary>
-    /// Values 0 to 2 are requests, 3 to 5 are with purchasing, and 6 to 8 are received or returned.
+    /// Values 0 to 2 are requests, 3 to 5 are with purchasing, and 6 to 8 are received or returned;
+    /// 9 to 12 follow a request through the gas grids.
     /// The numbers may be stored, so keep them.
     /// </summary>
     public enum GasRequestStatuses
@@ -25,6 +26,14 @@ namespace PrinoZa.Shared.Models.FieldGases
         [Description("Received Exchange")]
         ReceivedExchange = 7,
         [Description("Returned")]
-        Returned = 8
+        Returned = 8,
+        [Description("New")]
+        New = 9,
+        [Description("Ordered")]
+        Ordered = 10,
+        [Description("Partially Received")]
+        PartiallyReceived = 11,
+        [Description("Received")]
+        Received = 12
     }
 }

@@ -9,7 +9,9 @@ namespace PrinoZa.Shared.Models.FieldGases
         {
             Requests,
             Orders,
-            Fulfilled
+            Fulfilled,
+            GetAllForJob,
+            ALL
         }
 
         public int JobNumber { get; set; }

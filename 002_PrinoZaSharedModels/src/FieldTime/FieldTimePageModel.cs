@@ -123,6 +123,7 @@ namespace PrinoZa.Shared.Models.FieldTime
         Team = x.Team,
         TimeRecordTrade = x.TimeRecordTrade,
         Layoff = x.Layoff,
+        DoesQualifyForTimeEntry = x.DoesQualifyForTimeEntry,
         TSShift = x.TSShift,
         PerDiem = x.TSPERDIEM,
         TimeRecords = this.AllTimeRecords.Where<AddEditTimeGridViewModel>((Func<AddEditTimeGridViewModel, bool>) (r => r.EmployeeID == x.EmployeeID && r.DateWorked.Date == this.DateFilterValue.Date)).ToList<AddEditTimeGridViewModel>(),

@@ -10,6 +10,10 @@ namespace PrinoZa.Shared.Models.SpecialAgreements
         /// The Description matches ConstAgreementType.Keyman.
         /// </summary>
         [Description("Key Employee")]
-        KeyEmployee = 2
+        KeyEmployee = 2,
+        [Description("Direct Appointment")]
+        DirectAppointment = 3,
+        [Description("Advancement")]
+        Advancement = 4
     }
 }

@@ -1,0 +1,10 @@
+namespace PrinoZa.Shared.Models.Shipping
+{
+    public class CompanyAddress
+    {
+    }
+
+    public class CompanyContact
+    {
+    }
+}
