@@ -470,9 +470,6 @@ namespace PrinoZa.Client.Shared
             builder.OpenComponent<LongOperationContainer>(13);
             builder.CloseComponent();
 
-            builder.OpenComponent<NotificationContainer>(14);
-            builder.CloseComponent();
-
             builder.OpenComponent<TelerikDrawer<DrawerItem>>(15);
             builder.AddAttribute(16, "Data", di);
             builder.AddAttribute(17, "MiniMode", false);

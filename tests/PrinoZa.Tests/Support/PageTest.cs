@@ -1,0 +1,48 @@
+extern alias Server;
+using System.Security.Claims;
+using Blazored.LocalStorage;
+using Bunit;
+using Microsoft.AspNetCore.Mvc.Testing;
+using Microsoft.Extensions.DependencyInjection;
+using PrinoZa.Client;
+using PrinoZa.Client.Shared;
+
+namespace PrinoZa.Tests.Support;
+
+/// <summary>
+/// The API server stand-in, run in-process; one per test class, so each class starts from the seed.
+/// </summary>
+public sealed class ApiServerFactory : WebApplicationFactory<Server::Program>
+{
+    public Server::ApiServer.Store Store => Services.GetRequiredService<Server::ApiServer.Store>();
+}
+
+/// <summary>
+/// A bUnit context with the services Program.cs registers, its HTTP clients pointed at the stand-in.
+/// </summary>
+public abstract class PageTest : BunitContext, IClassFixture<ApiServerFactory>
+{
+    protected PageTest(ApiServerFactory server)
+    {
+        Server = server;
+        JSInterop.Mode = JSRuntimeMode.Loose;
+        var http = server.CreateClient();
+        Services.AddSingleton(http);
+        Services.AddSingleton(new PublicClient(http));
+        Services.AddPrinoZaServices();
+        Services.AddSingleton<ISyncLocalStorageService>(LocalStorage);
+    }
+
+    protected ApiServerFactory Server { get; }
+    protected MemoryLocalStorage LocalStorage { get; } = new();
+
+    /// <summary>
+    /// Signs in as a seeded employee, with the claims the sign-in stand-in issues.
+    /// </summary>
+    protected void SignIn(string email, string name)
+    {
+        var auth = AddAuthorization();
+        auth.SetAuthorized(name);
+        auth.SetClaims(new Claim("preferred_username", email), new Claim("name", name));
+    }
+}
