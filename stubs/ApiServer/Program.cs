@@ -24,6 +24,7 @@ app.MapAuth();
 app.MapLogin();
 app.MapIndex();
 app.MapFieldTime();
+app.MapFieldBudgets();
 app.MapEmails();
 app.MapFallback("/api/{**rest}", () => Results.NotFound());
 app.MapFallbackToFile("index.html");
