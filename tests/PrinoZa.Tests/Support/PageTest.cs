@@ -2,6 +2,7 @@ extern alias Server;
 using System.Security.Claims;
 using Blazored.LocalStorage;
 using Bunit;
+using Bunit.TestDoubles;
 using Microsoft.AspNetCore.Mvc.Testing;
 using Microsoft.Extensions.DependencyInjection;
 using PrinoZa.Client;
@@ -39,10 +40,11 @@ public abstract class PageTest : BunitContext, IClassFixture<ApiServerFactory>
     /// <summary>
     /// Signs in as a seeded employee, with the claims the sign-in stand-in issues.
     /// </summary>
-    protected void SignIn(string email, string name)
+    protected BunitAuthorizationContext SignIn(string email, string name)
     {
         var auth = AddAuthorization();
         auth.SetAuthorized(name);
         auth.SetClaims(new Claim("preferred_username", email), new Claim("name", name));
+        return auth;
     }
 }
