@@ -2,6 +2,7 @@
 using System.Text.Json;
 using PrinoZa.Shared.Models;
 using PrinoZa.Shared.Models.FieldTime;
+using PrinoZa.Shared.Models.Shipping;
 
 namespace ApiServer;
 
@@ -74,4 +75,20 @@ public class Store
                     .OrderBy(i => i.MenuItemID).Select(i => ItemFor(i, user)).ToList()
             }).Where(c => c.ItemList.Count > 0).ToList();
     }
+
+    // Shop and tool requests: packing lists, their items and stored files, shipping lines, receiving logs, tool request headers.
+    public List<PackingList> PackingLists { get; set; } = [];
+    public List<PackingListItem> PackingListItems { get; set; } = [];
+    public List<PackingFile> PackingFiles { get; set; } = [];
+    public List<ShippingItem> ShippingItems { get; set; } = [];
+    public List<QualityShippingTableReceived> ReceivingLogs { get; set; } = [];
+    public List<FieldToolHeader> ToolHeaders { get; set; } = [];
+
+    public List<PackingFile> PackingFolder(int job, string packNo, string folder)
+    {
+        lock (Lock) return PackingFiles.Where(f => f.Job == job && f.PackNo == packNo && Same(f.Folder, folder)).ToList();
+    }
 }
+
+// A file in a packing list's Documents or Photos folder; Source is the seed file under files/.
+public record PackingFile(int Job, string PackNo, string Folder, string File, string Source);

@@ -63,7 +63,6 @@ public class MatToastContainer : ComponentBase, IDisposable
         foreach (var toast in toaster?.Toasts ?? [])
         {
             builder.OpenElement(3, "div");
-            builder.SetKey(toast);
             builder.AddAttribute(4, "class", $"toast show border-0 text-bg-{toast.Type.ToString().ToLowerInvariant()}");
             builder.AddAttribute(5, "role", "alert");
             builder.AddAttribute(6, "onclick", EventCallback.Factory.Create<MouseEventArgs>(this, () => toaster.Remove(toast)));
