@@ -51,16 +51,16 @@ public class LoaderTests : BunitContext
     [Theory]
     [InlineData(false, 1)]
     [InlineData(true, 2)]
-    public void Loader_shows_the_indicator_while_it_lives_and_refreshes_on_dispose_only_when_asked(bool refresh, int renders)
+    public async Task Loader_shows_the_indicator_while_it_lives_and_refreshes_on_dispose_only_when_asked(bool refresh, int renders)
     {
         var form = Render<Counting>().Instance;
         var shown = new List<bool>();
 
-        Renderer.Dispatcher.InvokeAsync(() =>
+        await Renderer.Dispatcher.InvokeAsync(() =>
         {
             using (new Loader(form, shown.Add, refresh))
                 Assert.Equal([true], shown);
-        }).Wait();
+        });
 
         Assert.Equal([true, false], shown);
         Assert.Equal(1 + renders, form.Renders);
