@@ -74,4 +74,8 @@ public class Store
                     .OrderBy(i => i.MenuItemID).Select(i => ItemFor(i, user)).ToList()
             }).Where(c => c.ItemList.Count > 0).ToList();
     }
+
+    // Drawings: the drawings of each job (by job number) and the field budget rows.
+    public Dictionary<int, List<DrawingListsModel>> DrawingLists { get; set; } = new();
+    public List<FieldBudgetModel> FieldBudgets { get; set; } = [];
 }
