@@ -1,4 +1,4 @@
-// Part of the stand-in for the API server (not the real one): /api/Index, the home page's favourites, training and expenses.
+// Part of the stand-in for the API server (not the real one): /api/Index, the home page's favourites, training and expenses, and the application permissions.
 using PrinoZa.Shared.Models;
 
 namespace ApiServer;
