@@ -28,6 +28,7 @@ app.MapFieldBudgets();
 app.MapSharePointFileService();
 app.MapFieldReceivingShop();
 app.MapFieldToolRequests();
+app.MapDWList();
 app.MapEmails();
 app.MapFallback("/api/{**rest}", () => Results.NotFound());
 app.MapFallbackToFile("index.html");

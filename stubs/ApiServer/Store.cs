@@ -88,6 +88,10 @@ public class Store
     {
         lock (Lock) return PackingFiles.Where(f => f.Job == job && f.PackNo == packNo && Same(f.Folder, folder)).ToList();
     }
+
+    // Drawings: the drawings of each job (by job number) and the field budget rows.
+    public Dictionary<int, List<DrawingListsModel>> DrawingLists { get; set; } = new();
+    public List<FieldBudgetModel> FieldBudgets { get; set; } = [];
 }
 
 // A file in a packing list's Documents or Photos folder; Source is the seed file under files/.

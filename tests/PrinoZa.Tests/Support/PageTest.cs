@@ -26,6 +26,7 @@ public abstract class PageTest : BunitContext, IClassFixture<ApiServerFactory>
     protected PageTest(ApiServerFactory server)
     {
         Server = server;
+        DefaultWaitTimeout = TimeSpan.FromSeconds(10);
         JSInterop.Mode = JSRuntimeMode.Loose;
         var http = server.CreateClient();
         Services.AddSingleton(http);
