@@ -74,4 +74,8 @@ public class Store
                     .OrderBy(i => i.MenuItemID).Select(i => ItemFor(i, user)).ToList()
             }).Where(c => c.ItemList.Count > 0).ToList();
     }
+
+    // Special agreements
+    public List<PrinoZa.Shared.Models.SpecialAgreements.SpecialAgreementGridItemViewModel> SpecialAgreements { get; set; } = [];
+    public List<PrinoZa.Shared.Models.Applicants.ApplicantViewModel> Applicants { get; set; } = [];
 }

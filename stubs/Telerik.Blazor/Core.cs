@@ -121,7 +121,7 @@ namespace Telerik.Blazor.Components
 
     public interface IEditorTool { }
 
-    public class GridCommandEventArgs { public object Item { get; set; } }
+    public class GridCommandEventArgs { public object Item { get; set; } public bool IsCancelled { get; set; } }
     public class ListViewCommandEventArgs { public object Item { get; set; } }
     public class GridRowRenderEventArgs { public object Item { get; set; } public string Class { get; set; } }
     public class GridGroupHeaderTemplateContext { public object Value { get; set; } }

@@ -100,8 +100,9 @@ namespace Telerik.Blazor.Components
             {
                 case "Add":
                     var added = Util.New<TItem>();
-                    await OnAdd.InvokeAsync(new GridCommandEventArgs { Item = added });
-                    if (OnCreate.HasDelegate) { inserting = true; original = default; edit = added; }
+                    var addArgs = new GridCommandEventArgs { Item = added };
+                    await OnAdd.InvokeAsync(addArgs);
+                    if (!addArgs.IsCancelled) { inserting = true; original = default; edit = added; }
                     break;
                 case "Edit":
                     inserting = false; original = (TItem)item; edit = Util.Copy(original); cellColumn = null;
@@ -390,7 +391,7 @@ namespace Telerik.Blazor.Components
             b.AddAttribute(3, "class", "k-window k-centered k-grid-edit-popup");
             b.OpenElement(4, "div");
             b.AddAttribute(5, "class", "k-window-content k-edit-form-container");
-            foreach (var c in columns.Where(c => c.Editable && c.Field != null))
+            foreach (var c in columns.Where(c => c.Editable && (c.Field != null || c.EditorTemplate != null)))
             {
                 b.OpenElement(6, "div");
                 b.AddAttribute(7, "class", "k-edit-field");

@@ -260,8 +260,9 @@ public partial class SpecialAgreementsGrid : ComponentBase
         await LoadData();
     }
 
-     private void OnCreateSpecialAgreementAddClicked()
+     private void OnCreateSpecialAgreementAddClicked(GridCommandEventArgs args)
      {
+         args.IsCancelled = true;
          mode = Mode.Add;
      }
 
@@ -272,7 +273,7 @@ public partial class SpecialAgreementsGrid : ComponentBase
      private void OnUpdateIsActiveFilter(bool isActive, FilterMenuTemplateContext context)
      {
          ((FilterDescriptor)context.FilterDescriptor.FilterDescriptors.First()).Value = isActive;
-         ((FilterDescriptor)filterDescriptors.First()).Value = isActive;
+         ((FilterDescriptor)((CompositeFilterDescriptor)filterDescriptors.First()).FilterDescriptors.First()).Value = isActive;
      }
 
      /// <summary>
@@ -570,6 +571,16 @@ public partial class SpecialAgreementsGrid : ComponentBase
             editorBuilder.AddAttribute(3, "ValueChanged", EventCallback.Factory.Create<string>(this, value => item.Notes = value));
             editorBuilder.AddAttribute(4, "ValueExpression", (Expression<Func<string>>)(() => item.Notes));
             editorBuilder.CloseComponent();
+        }));
+        builder.CloseComponent();
+
+        builder.OpenComponent<GridCommandColumn>(38);
+        builder.AddAttribute(39, "ChildContent", (RenderFragment)(commandBuilder =>
+        {
+            commandBuilder.OpenComponent<GridCommandButton>(0);
+            commandBuilder.AddAttribute(1, "Command", "Edit");
+            commandBuilder.AddAttribute(2, "ChildContent", (RenderFragment)(contentBuilder => contentBuilder.AddContent(0, "Edit")));
+            commandBuilder.CloseComponent();
         }));
         builder.CloseComponent();
     }
