@@ -334,7 +334,7 @@ namespace Telerik.Blazor.Components
                 Util.Cascade(b, 5, row, cell =>
                 {
                     if (editor) Editor(cell, c, shown);
-                    else if (c.Commands != null) cell.AddContent(0, c.Commands);
+                    else if (c.Commands != null) Util.Cascade<IGrid>(cell, 3, this, c.Commands);
                     else if (c.Template != null) cell.AddContent(1, c.Template(shown));
                     else cell.AddContent(2, Util.Format(Util.Get(shown, c.Field), c.DisplayFormat));
                 });

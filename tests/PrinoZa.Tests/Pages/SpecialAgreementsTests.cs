@@ -1,0 +1,161 @@
+using AngleSharp.Dom;
+using Bunit;
+using PrinoZa.Client.Pages.Field;
+using PrinoZa.Shared.Models.SpecialAgreements;
+using PrinoZa.Tests.Support;
+using Telerik.Blazor.Components;
+
+namespace PrinoZa.Tests.Pages;
+
+public class SpecialAgreementsTests(ApiServerFactory server) : PageTest(server)
+{
+    static readonly TimeSpan Wait = TimeSpan.FromSeconds(10);
+
+    IRenderedComponent<TelerikRootComponent> Open()
+    {
+        SignIn("SarahChen@company.example", "Sarah Chen");
+        var page = Render<TelerikRootComponent>(p => p.AddChildContent<SpecialAgreements>());
+        page.WaitForAssertion(() => Assert.Contains("Alvarez", page.Markup), Wait);
+        return page;
+    }
+
+    static string[] Rows(IRenderedComponent<TelerikRootComponent> page) => page.FindAll("tbody tr").Select(r => r.TextContent).ToArray();
+
+    static void Click(IRenderedComponent<TelerikRootComponent> page, string selector, string text) =>
+        page.FindAll(selector).First(e => e.TextContent.Trim() == text).Click();
+
+    // Types into the auto-complete and commits, as a pick from its list does.
+    static void Choose(IRenderedComponent<TelerikRootComponent> page, string id, string text)
+    {
+        page.Find($".k-window #{id}").Input(text);
+        page.Find($".k-window #{id}").Change(text);
+        page.Find($".k-window #{id}").Blur();
+    }
+
+    static string[] Types(IRenderedComponent<TelerikRootComponent> page) =>
+        page.FindAll(".k-window select option").Select(o => o.TextContent).Where(t => t != "").ToArray();
+
+    IRenderedComponent<TelerikRootComponent> OpenAdd()
+    {
+        var page = Open();
+        Click(page, ".k-toolbar button", "Add Special Agreement");
+        page.WaitForElement(".k-window #ApplicantId");
+        Assert.Empty(page.FindAll(".k-grid-edit-popup"));
+        return page;
+    }
+
+    [Fact]
+    public void Browse_sorts_by_name_pages_by_15_shows_type_descriptions_and_filters_by_menu()
+    {
+        var page = Open();
+
+        var rows = Rows(page);
+        Assert.Equal(15, rows.Length);
+        Assert.Contains("Alvarez", rows[0]);
+        Assert.Contains("Direct Appointment", page.Markup);
+        Assert.Contains("Key Employee", page.Markup);
+        page.Find(".k-pager button:last-child").Click();
+        page.WaitForAssertion(() => Assert.Contains("Page 2 of 2", page.Markup));
+        Assert.All(Rows(page), r => Assert.Contains("Walsh", r));
+
+        page.Find("th:nth-child(6) .k-grid-filter").Click();
+        page.FindAll(".k-filter-menu li").First(li => li.TextContent == "Traveler").QuerySelector("input")!.Change(true);
+        Click(page, ".k-filter-menu button", "Filter");
+        page.WaitForAssertion(() => Assert.All(Rows(page), r => Assert.Contains("Traveler", r)));
+    }
+
+    [Fact]
+    public void Active_filter_switch_and_Filter_button_show_the_inactive_agreements_instead_of_the_active_ones()
+    {
+        var page = Open();
+        Assert.All(page.FindAll("tbody #IsActive"), s => Assert.Equal("Active", s.TextContent));
+
+        page.Find("th:nth-child(7) .k-grid-filter").Click();
+        page.WaitForElement("#IsActiveFilter", Wait).Click();
+        Click(page, ".k-filter-menu button", "Filter");
+
+        page.WaitForAssertion(() => Assert.Empty(page.FindAll(".k-filter-menu")), Wait);
+        Assert.Equal(2, Rows(page).Length);
+        Assert.Contains("Expired advancement", page.Markup);
+        Assert.All(page.FindAll("tbody #IsActive"), s => Assert.Equal("Inactive", s.TextContent));
+    }
+
+    [Theory]
+    [InlineData("Ann Lee - 1042 (TX)", "24001 - Refinery Turnaround", "Direct Appointment|Advancement")]
+    [InlineData("Carlos M Ruiz - 1050 (LA)", "24002 - Tank Farm Piping", "Advancement")]
+    [InlineData("Jane Q Doe - New (OK)", "24003 - Boiler Upgrade", "Advancement")]
+    public void Choosing_an_applicant_narrows_jobs_to_the_state_and_offers_Direct_Appointment_only_to_key_employees(string applicant, string job, string types)
+    {
+        var page = OpenAdd();
+
+        Choose(page, "ApplicantId", applicant);
+        page.WaitForAssertion(() => Assert.Equal(types.Split('|'), Types(page)), Wait);
+        page.Find(".k-window #JobNumber").Input("240");
+        page.WaitForAssertion(() => Assert.Equal(new[] { job }, page.FindAll(".k-window .k-list-item").Select(li => li.TextContent)), Wait);
+    }
+
+    [Fact]
+    public void Create_stores_an_active_agreement_with_its_locals_and_shows_it_in_the_grid()
+    {
+        var page = OpenAdd();
+
+        Choose(page, "ApplicantId", "Maria T Alvarez - 1061 (TX)");
+        page.WaitForAssertion(() => Assert.NotEmpty(Types(page)), Wait);
+        Choose(page, "JobNumber", "24001 - Refinery Turnaround");
+        page.WaitForAssertion(() => Assert.Equal("24001 - Refinery Turnaround", page.Find(".k-window #JobNumber").GetAttribute("value")), Wait);
+        page.Find(".k-window select").Change(page.FindAll(".k-window select option").First(o => o.TextContent == "Advancement").GetAttribute("value"));
+        page.Find(".k-window #HasPayRateLocal").Click();
+        page.WaitForElement(".k-window #PayRateLocalNumber", Wait).Input("77");
+        page.Find(".k-window #PerDiem").Click();
+        page.WaitForElement(".k-window #PerDiemAmount", Wait).Change("42");
+        page.Find(".k-window #Notes").Change("Created by the test");
+        Click(page, ".k-window button", "Create");
+
+        page.WaitForAssertion(() => Assert.Empty(page.FindAll(".k-window")), Wait);
+        Assert.Contains(Rows(page), r => r.Contains("Created by the test") && r.Contains("Advancement") && r.Contains("Pay Rate Local #: 77"));
+        var made = Server.Store.SpecialAgreements.Single(a => a.Notes == "Created by the test");
+        Assert.Equal((5, 24001, SpecialAgreementTypes.Advancement, "77", 42m, true), (made.ApplicantId, made.JobNumber, made.Type, made.UnionLocal, made.PerDiemAmount, made.IsActive));
+    }
+
+    [Fact]
+    public void Create_with_required_fields_empty_lists_the_messages_and_sends_nothing_and_Cancel_resets_the_form()
+    {
+        var page = OpenAdd();
+        var count = Server.Store.SpecialAgreements.Count;
+
+        Click(page, ".k-window button", "Create");
+        Assert.Equal(new[] { "Applicant is required.", "Job is required.", "Type is required.", "Notes are required" },
+            page.FindAll(".k-validation-summary li").Select(li => li.TextContent));
+        Assert.Equal(count, Server.Store.SpecialAgreements.Count);
+
+        Choose(page, "ApplicantId", "Ann Lee - 1042 (TX)");
+        page.WaitForAssertion(() => Assert.NotEmpty(Types(page)), Wait);
+        Click(page, ".k-window button", "Cancel");
+        Assert.Empty(page.FindAll(".k-window"));
+        Click(page, ".k-toolbar button", "Add Special Agreement");
+        Assert.Empty(page.Find(".k-window #ApplicantId").GetAttribute("value") ?? "");
+        Assert.Empty(page.FindAll(".k-validation-summary"));
+    }
+
+    [Fact]
+    public void Edit_saves_benefits_locals_dates_and_notes_and_the_grid_shows_them_after_reload()
+    {
+        var page = Open();
+        var id = Server.Store.SpecialAgreements.Where(a => a.IsActive).OrderBy(a => a.ApplicantLastName).ThenBy(a => a.ApplicantFirstName).First().Id;
+
+        page.Find("tbody tr:first-child .k-grid-edit-command").Click();
+        IElement Popup(string selector) => page.WaitForElement(".k-grid-edit-popup " + selector, Wait);
+        Popup("#MileagePaid").Click();
+        Popup("#PerDiemAmount").Change("99");
+        Popup("#UnionLocal").Input("999");
+        page.FindAll(".k-grid-edit-popup input[type=date]")[1].Change("2027-06-30");
+        Popup("textarea").Input("Edited by the test");
+        Popup(".k-grid-save-command").Click();
+
+        page.WaitForAssertion(() => Assert.Contains("Edited by the test", Rows(page)[0]), Wait);
+        Assert.Contains("Pay Rate Local #: 999", Rows(page)[0]);
+        Assert.Contains("6/30/2027", Rows(page)[0]);
+        var saved = Server.Store.SpecialAgreements.Single(a => a.Id == id);
+        Assert.Equal((false, 99m, "999", new DateTime(2027, 6, 30)), (saved.MileagePaid, saved.PerDiemAmount, saved.UnionLocal, saved.EndDate));
+    }
+}
