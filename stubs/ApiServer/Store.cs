@@ -92,6 +92,10 @@ public class Store
     // Drawings: the drawings of each job (by job number) and the field budget rows.
     public Dictionary<int, List<DrawingListsModel>> DrawingLists { get; set; } = new();
     public List<FieldBudgetModel> FieldBudgets { get; set; } = [];
+
+    // Special agreements
+    public List<PrinoZa.Shared.Models.SpecialAgreements.SpecialAgreementGridItemViewModel> SpecialAgreements { get; set; } = [];
+    public List<PrinoZa.Shared.Models.Applicants.ApplicantViewModel> Applicants { get; set; } = [];
 }
 
 // A file in a packing list's Documents or Photos folder; Source is the seed file under files/.

@@ -100,8 +100,9 @@ namespace Telerik.Blazor.Components
             {
                 case "Add":
                     var added = Util.New<TItem>();
-                    await OnAdd.InvokeAsync(new GridCommandEventArgs { Item = added });
-                    if (OnCreate.HasDelegate) { inserting = true; original = default; edit = added; }
+                    var addArgs = new GridCommandEventArgs { Item = added };
+                    await OnAdd.InvokeAsync(addArgs);
+                    if (!addArgs.IsCancelled) { inserting = true; original = default; edit = added; }
                     break;
                 case "Edit":
                     inserting = false; original = (TItem)item; edit = Util.Copy(original); cellColumn = null;
@@ -333,7 +334,7 @@ namespace Telerik.Blazor.Components
                 Util.Cascade(b, 5, row, cell =>
                 {
                     if (editor) Editor(cell, c, shown);
-                    else if (c.Commands != null) cell.AddContent(0, c.Commands);
+                    else if (c.Commands != null) Util.Cascade<IGrid>(cell, 3, this, c.Commands);
                     else if (c.Template != null) cell.AddContent(1, c.Template(shown));
                     else cell.AddContent(2, Util.Format(Util.Get(shown, c.Field), c.DisplayFormat));
                 });
@@ -390,7 +391,7 @@ namespace Telerik.Blazor.Components
             b.AddAttribute(3, "class", "k-window k-centered k-grid-edit-popup");
             b.OpenElement(4, "div");
             b.AddAttribute(5, "class", "k-window-content k-edit-form-container");
-            foreach (var c in columns.Where(c => c.Editable && c.Field != null))
+            foreach (var c in columns.Where(c => c.Editable && (c.Field != null || c.EditorTemplate != null)))
             {
                 b.OpenElement(6, "div");
                 b.AddAttribute(7, "class", "k-edit-field");
