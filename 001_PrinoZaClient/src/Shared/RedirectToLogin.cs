@@ -1,4 +1,5 @@
 using Microsoft.AspNetCore.Components;
+using Microsoft.AspNetCore.Components.WebAssembly.Authentication;
 using Microsoft.JSInterop;
 
 namespace PrinoZa.Client.Shared
@@ -9,8 +10,8 @@ namespace PrinoZa.Client.Shared
 
         protected override void OnInitialized()
         {
-            Navigation.NavigateTo(
-              $"authentication/login?returnUrl={System.Uri.EscapeDataString(Navigation.Uri)}");
+            // The sign-in view reads the way back from the navigation state, not from a returnUrl query.
+            Navigation.NavigateToLogin("authentication/login");
         }
 
     }

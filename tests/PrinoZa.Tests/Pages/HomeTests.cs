@@ -1,5 +1,6 @@
 using Bunit;
 using Microsoft.AspNetCore.Components;
+using Microsoft.Extensions.DependencyInjection;
 using PrinoZa.Client.Shared;
 using PrinoZa.Shared.Models;
 using PrinoZa.Tests.Support;
@@ -95,5 +96,19 @@ public class LayoutTests(ApiServerFactory server) : PageTest(server)
 
         layout.WaitForAssertion(() => Assert.Single(LocalStorage.GetItem<List<DrawerItem>>("myDrawer")));
         Assert.Null(LocalStorage.GetItem<Employee>("thisEmployee").EmpUserName);
+    }
+
+    [Fact]
+    public void An_authorize_page_sends_a_signed_out_user_to_sign_in_and_back()
+    {
+        AddAuthorization().SetNotAuthorized();
+        var nav = Services.GetRequiredService<NavigationManager>();
+        nav.NavigateTo("/FieldBudgets");
+
+        // The router then shows the sign-in page, whose remote authenticator has no sign-in service here.
+        Assert.ThrowsAny<InvalidOperationException>(() => Render<PrinoZa.Client.App>());
+
+        Assert.Equal(nav.BaseUri + "authentication/login", nav.Uri);
+        Assert.Contains("\"returnUrl\":\"" + nav.BaseUri + "FieldBudgets\"", nav.HistoryEntryState);
     }
 }
