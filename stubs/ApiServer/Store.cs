@@ -74,4 +74,9 @@ public class Store
                     .OrderBy(i => i.MenuItemID).Select(i => ItemFor(i, user)).ToList()
             }).Where(c => c.ItemList.Count > 0).ToList();
     }
+
+    // Field gases: the gases one can order, the gas requests and the gas on hand, per job.
+    public List<PrinoZa.Shared.Models.FieldGases.AvailableGasesViewModel> Gases { get; set; } = [];
+    public List<PrinoZa.Shared.Models.FieldGases.GasRequestGridItemViewModel> GasRequests { get; set; } = [];
+    public List<PrinoZa.Shared.Models.FieldGases.GasInventoryGridItemViewModel> GasInventory { get; set; } = [];
 }
