@@ -206,6 +206,7 @@ namespace PrinoZa.Client.Components.FieldGases
                 // Upsert returns the stored row id, and any value of 0 or less is treated as
                 // failure.
                 theGridItem.Id = result;
+                data[data.IndexOf(data.Single(d => d.Id == result))] = theGridItem;
                 notificationService.Success($"Updated gas request for {theGridItem.GRDescription}", 5000);
             }
             else
@@ -249,6 +250,7 @@ namespace PrinoZa.Client.Components.FieldGases
             if (result > 0)
             {
                 theGridItem.Id = result;
+                theGridItem.Status = request.Status;
                 // The saved item is added to the bound collection by hand. Re-applying the current
                 // state then makes the grid show the new row.
                 data.Add(theGridItem);
