@@ -32,6 +32,7 @@ app.MapDWList();
 app.MapSpecialAgreement();
 app.MapApplicant();
 app.MapFieldHiring();
+app.MapFieldGases();
 app.MapEmails();
 app.MapFallback("/api/{**rest}", () => Results.NotFound());
 app.MapFallbackToFile("index.html");

@@ -96,6 +96,11 @@ public class Store
     // Special agreements
     public List<PrinoZa.Shared.Models.SpecialAgreements.SpecialAgreementGridItemViewModel> SpecialAgreements { get; set; } = [];
     public List<PrinoZa.Shared.Models.Applicants.ApplicantViewModel> Applicants { get; set; } = [];
+
+    // Field gases: the gases one can order, the gas requests and the gas on hand, per job.
+    public List<PrinoZa.Shared.Models.FieldGases.AvailableGasesViewModel> Gases { get; set; } = [];
+    public List<PrinoZa.Shared.Models.FieldGases.GasRequestGridItemViewModel> GasRequests { get; set; } = [];
+    public List<PrinoZa.Shared.Models.FieldGases.GasInventoryGridItemViewModel> GasInventory { get; set; } = [];
 }
 
 // A file in a packing list's Documents or Photos folder; Source is the seed file under files/.
