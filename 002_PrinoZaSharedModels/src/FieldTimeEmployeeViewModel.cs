@@ -27,6 +27,8 @@ namespace PrinoZa.Shared.Models
         public string TimeRecordTrade { get; set; }
         public string ChangeOrder { get; set; }
         public bool Locked { get; set; }
+        public bool DoesQualifyForTimeEntry { get; set; }
+        public double HoursWorkedAllJobs { get; set; }
         public bool Adjustment { get; set; }
         public string DefaultTrade { get; set; }
         public string TSPERDIEM { get; set; }

@@ -17,6 +17,34 @@ public static class FieldTimeEndpoints
             lock (s.Lock) return s.TimeRecords.Where(t => t.DateWorked >= p.Start && t.DateWorked <= p.End).Select(ToTimeRecord).ToList();
         });
         g.MapGet("/GetPTO/{emp:int}", (int emp, Store s) => { lock (s.Lock) return s.Pto.FirstOrDefault(p => p.EmpNumber == emp)?.Hours ?? 0; });
+        // Field Time page: lookups, assignments, change orders, the day's rows and the time records.
+        g.MapGet("/GetStates", (Store s) => { lock (s.Lock) return s.States.ToList(); });
+        g.MapGet("/GetJobs", (Store s) => { lock (s.Lock) return s.Jobs.ToList(); });
+        g.MapGet("/GetCostCodes", (Store s) => { lock (s.Lock) return s.CostCodes.ToList(); });
+        g.MapGet("/GetTrades", (Store s) => { lock (s.Lock) return s.Trades.ToList(); });
+        g.MapPost("/GetJobAssignments", (List<int> jobs, Store s) =>
+        {
+            lock (s.Lock)
+            {
+                var emps = s.JobAssignments.Where(a => jobs.Contains(a.JobNumber)).Select(a => a.EmployeeID).ToHashSet();
+                return s.JobAssignments.Where(a => emps.Contains(a.EmployeeID)).ToList();
+            }
+        });
+        g.MapPost("/GetChangeOrders", (List<int> jobs, Store s) => { lock (s.Lock) return s.ChangeOrders.Where(c => jobs.Contains(c.JobNumber)).ToList(); });
+        g.MapPost("/GetTimeRecords", (GetTimeRecordsParam p, Store s) => { lock (s.Lock) return s.TimeRows(p); });
+        g.MapPost("/GetEmployeeInfo", (List<int> ids, Store s) =>
+        {
+            lock (s.Lock) return s.Employees.Where(e => ids.Contains(e.EmpNumber)).Select(e => new EmployeeInfo { EmployeeID = e.EmpNumber, IsSuper = e.FieldSuper }).ToList();
+        });
+        g.MapPost("/UpdateEmployeesTime", (AddEditTimeGridViewModel m, Store s) => { lock (s.Lock) return s.UpsertTime(m, DateTime.Now); });
+        g.MapGet("/GetEmployeeTime/{id:int}", (int id, Store s) =>
+        {
+            lock (s.Lock)
+            {
+                var t = s.TimeRecords.FirstOrDefault(x => x.IDTime == id);
+                return t == null ? Results.NotFound() : Results.Ok(s.TimeRow(t, s.JobAssignments.FirstOrDefault(a => a.EmployeeID == t.EmployeeID && a.JobNumber == t.JobNumber)));
+            }
+        });
     }
 
     // A stored time card as the home page reads it: Number is the employee, todayTime the card's hours.

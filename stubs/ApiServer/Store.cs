@@ -74,4 +74,56 @@ public class Store
                     .OrderBy(i => i.MenuItemID).Select(i => ItemFor(i, user)).ToList()
             }).Where(c => c.ItemList.Count > 0).ToList();
     }
+
+    // Field time: job assignments, and the page's time rows built from the stored records.
+    public List<JobAssignment> JobAssignments { get; set; } = [];
+
+    public List<FieldTimeEmployeeViewModel> TimeRows(GetTimeRecordsParam p)
+    {
+        var jobs = (p.JobGroup ?? []).Append(p.JobID).Where(j => j != 0).ToHashSet();
+        return JobAssignments.Where(a => jobs.Contains(a.JobNumber) && (a.UnassignedDate == null || a.UnassignedDate > p.Date.Date))
+            .GroupBy(a => a.EmployeeID).SelectMany(g =>
+            {
+                var a = g.OrderBy(x => x.JobNumber != p.JobID).First();
+                var day = TimeRecords.Where(t => t.EmployeeID == g.Key && t.DateWorked.Date == p.Date.Date).ToList();
+                return (day.Count > 0 ? day : [new AddEditTimeGridViewModel { EmployeeID = g.Key, JobNumber = a.JobNumber, DateWorked = p.Date.Date }]).Select(t => TimeRow(t, a));
+            }).ToList();
+    }
+
+    // A time record with its employee's details; a is the assignment the defaults come from.
+    public FieldTimeEmployeeViewModel TimeRow(AddEditTimeGridViewModel t, JobAssignment a)
+    {
+        var e = Employees.First(x => x.EmpNumber == t.EmployeeID);
+        var name = e.EmpNickName.Split(' ', 2);
+        if (t.IDTime != 0 && t.Guid == Guid.Empty) t.Guid = Guid.NewGuid();
+        return new()
+        {
+            Guid = t.IDTime == 0 ? Guid.NewGuid() : t.Guid, IDTime = t.IDTime, EmployeeID = t.EmployeeID, FirstName = name[0], LastName = name.ElementAtOrDefault(1), FullName = e.EmpNickName,
+            JobNumber = t.JobNumber, DateWorked = t.DateWorked, ShiftWorked = t.IDTime == 0 ? a?.SelectedShift : t.ShiftWorked, TSShift = a?.SelectedShift ?? 0, CostCode = t.IDTime == 0 ? a?.CostCode ?? 0 : t.CostCode,
+            STRAIGHTTIME = t.STRAIGHTTIME, STRAIGHTTIME_Validated = t.StraightTimeValidated, OVERTIME = t.OVERTIME, OVERTIME_Validated = t.OvertimeValidated,
+            DOUBLETIME = t.DOUBLETIME, DOUBLETIME_Validated = t.DoubletimeValidated, Notes = t.Notes, TimeRecordTrade = t.TimeRecordTrade ?? a?.TSTrade, ChangeOrder = t.ChangeOrder,
+            Locked = t.Locked, Adjustment = t.Adjustment, DefaultTrade = a?.TSTrade, TSPERDIEM = a?.TSPerDiem, PerDiem = t.PerDiem, PerDiemBool = t.PerDiemBool, Layoff = e.Layoff,
+            EMPEMAIL = e.EmpEmail, EmployeePhone = e.EmpMobilePhone,
+            DoesQualifyForTimeEntry = PrinoZa.Shared.Models.FieldTime.Helpers.PayPeriodHelpers.DateWorkedQualifiesForTimeEntry(DateTime.Now, t.DateWorked),
+            HoursWorkedAllJobs = TimeRecords.Where(x => x.EmployeeID == t.EmployeeID && x.DateWorked.Date == t.DateWorked.Date).Sum(x => x.Total)
+        };
+    }
+
+    // Inserts (IDTime 0) or updates one time record; refuses a locked record and a date outside the open pay period.
+    public UpdateTimeResult UpsertTime(AddEditTimeGridViewModel m, DateTime now)
+    {
+        var at = m.IDTime == 0 ? -1 : TimeRecords.FindIndex(t => t.IDTime == m.IDTime);
+        var error = m.IDTime != 0 && at < 0 ? "Time record not found."
+            : at >= 0 && TimeRecords[at].Locked ? "This time record is locked and cannot be changed."
+            : m.DateWorked < PrinoZa.Shared.Models.FieldTime.Helpers.PayPeriodHelpers.GetMinDateForTimeEntry(now, m.Adjustment) || m.DateWorked > PrinoZa.Shared.Models.FieldTime.Helpers.PayPeriodHelpers.GetMaxDateForTimeEntry(now) ? "The date worked is outside the pay period open for time entry."
+            : null;
+        if (error != null) return new() { Id = m.IDTime, ErrorMessage = error };
+        if (at < 0)
+        {
+            m.IDTime = TimeRecords.Select(t => t.IDTime).DefaultIfEmpty().Max() + 1;
+            TimeRecords.Add(m);
+        }
+        else TimeRecords[at] = m;
+        return new() { Id = m.IDTime, IsSuccessful = true };
+    }
 }

@@ -51,7 +51,7 @@ namespace PrinoZa.Client.Pages
         {
             get
             {
-                if(pageModel.WindowMode == FieldTimePageModel.WindowModes.Add)
+                if(pageModel.WindowMode == FieldTimePageModel.WindowModes.AddTime)
                 {
                     // Employees marked Layoff get no drafted entry. Each draft takes its trade and
                     // MI from the employee shown in card view, not from emp.

@@ -117,19 +117,19 @@ public class EditTimeWindow : ComponentBase
         // no edit keeps an earlier acceptance; a changed value has to be confirmed again.
         switch (field)
         {
-            case ValidateFieldTimeFields.StraightTime:
+            case ValidateFieldTimeFields.Straight:
                 if (currentPage.STRAIGHTTIME != previousValueOfCurrentPage.STRAIGHTTIME)
                 {
                     currentPage.StraightTimeValidated = false;
                 }
                 break;
-            case ValidateFieldTimeFields.DoubleTime:
+            case ValidateFieldTimeFields.Double:
                 if (currentPage.DOUBLETIME != previousValueOfCurrentPage.DOUBLETIME)
                 {
                     currentPage.DoubletimeValidated = false;
                 }
                 break;
-            case ValidateFieldTimeFields.OverTime:
+            case ValidateFieldTimeFields.Over:
                 if (currentPage.OVERTIME != previousValueOfCurrentPage.OVERTIME)
                 {
                     currentPage.OvertimeValidated = false;
@@ -166,13 +166,13 @@ public class EditTimeWindow : ComponentBase
             {
                 switch (field)
                 {
-                    case ValidateFieldTimeFields.StraightTime:
+                    case ValidateFieldTimeFields.Straight:
                         currentPage.StraightTimeValidated = true;
                         break;
-                    case ValidateFieldTimeFields.DoubleTime:
+                    case ValidateFieldTimeFields.Double:
                         currentPage.DoubletimeValidated = true;
                         break;
-                    case ValidateFieldTimeFields.OverTime:
+                    case ValidateFieldTimeFields.Over:
                         currentPage.OvertimeValidated = true;
                         break;
                     default:
@@ -195,19 +195,19 @@ public class EditTimeWindow : ComponentBase
                 if (currentPage.IDTime > 0)
                 {
                     var employeeFromDb = await httpClient.GetJsonAsync<FieldTimeEmployeeViewModel>($"/api/FieldTime/GetEmployeeTime/{currentPage.IDTime}");
-                    // The reloaded model is assigned to the local parameter only; currentPage and
-                    // the list are not touched by this assignment.
-                    timeCard = GetAddEditModel(employeeFromDb);
+                    // The stored values are copied into the card itself, so the list element and
+                    // currentPage show them.
+                    GetAddEditModel(employeeFromDb).CopyPropertiesTo(timeCard);
                     StateHasChanged();
                 }
 
-                notificationService.Warning(result.ErrorMessage, duration: 5000);
+                notificationService.Warning(result.ErrorMessage, closeAfter: 5000);
                 logger.LogInformation("Upsert Cancelled");
                 return false;
             }
-            // Keeping the id returned by the server makes the next save of this card carry its
-            // IDTime.
-            currentPage.IDTime = result.Id;
+            // Keeping the id returned by the server on the saved card (the page may have moved on
+            // during the post) makes the next save of this card carry its IDTime.
+            timeCard.IDTime = result.Id;
             logger.LogInformation("Upsert Completed");
             // The snapshot is refreshed only after a successful save, so the next field change is
             // compared against what the server stored.
@@ -527,7 +527,7 @@ public class EditTimeWindow : ComponentBase
 
         // Hours boxes save on blur rather than on change and pass their field, so only the edited
         // kind of hours loses its warning acceptance.
-        RenderHoursBox(builder, 98, "margin:.5vw", "ST", ValidateFieldTimeFields.StraightTime, currentPage.STRAIGHTTIME,
+        RenderHoursBox(builder, 98, "margin:.5vw", "ST", ValidateFieldTimeFields.Straight, currentPage.STRAIGHTTIME,
             value =>
             {
                 // Clearing the flag as the value is typed ensures a save in progress sees the
@@ -537,7 +537,7 @@ public class EditTimeWindow : ComponentBase
             },
             () => currentPage.STRAIGHTTIME, "Class_Straight");
 
-        RenderHoursBox(builder, 112, "margin: .5vw", "OT", ValidateFieldTimeFields.OverTime, currentPage.OVERTIME,
+        RenderHoursBox(builder, 112, "margin: .5vw", "OT", ValidateFieldTimeFields.Over, currentPage.OVERTIME,
             value =>
             {
                 currentPage.OVERTIME = value;
@@ -545,7 +545,7 @@ public class EditTimeWindow : ComponentBase
             },
             () => currentPage.OVERTIME, "Class_Over");
 
-        RenderHoursBox(builder, 126, "margin: .5vw", "DT", ValidateFieldTimeFields.DoubleTime, currentPage.DOUBLETIME,
+        RenderHoursBox(builder, 126, "margin: .5vw", "DT", ValidateFieldTimeFields.Double, currentPage.DOUBLETIME,
             value =>
             {
                 currentPage.DOUBLETIME = value;

@@ -92,17 +92,17 @@ namespace PrinoZa.Client.Components.FieldTime
 
 			switch (field)
 			{
-				case ValidateFieldTimeFields.ST:
+				case ValidateFieldTimeFields.Straight:
 					// The change is measured against the snapshot taken at page load or after the
 					// last successful save, not against the previous keystroke.
 					if (currentPage.STRAIGHTTIME != previousValueOfCurrentPage.STRAIGHTTIME)
 						currentPage.StraightTimeValidated = false;
 					break;
-				case ValidateFieldTimeFields.DT:
+				case ValidateFieldTimeFields.Double:
 					if (currentPage.DOUBLETIME != previousValueOfCurrentPage.DOUBLETIME)
 						currentPage.DoubletimeValidated = false;
 					break;
-				case ValidateFieldTimeFields.OT:
+				case ValidateFieldTimeFields.Over:
 					if (currentPage.OVERTIME != previousValueOfCurrentPage.OVERTIME)
 						currentPage.OvertimeValidated = false;
 					break;
@@ -139,13 +139,13 @@ namespace PrinoZa.Client.Components.FieldTime
 					// GetAddEditModel reads these flags back from the stored record.
 					switch (field)
 					{
-						case ValidateFieldTimeFields.ST:
+						case ValidateFieldTimeFields.Straight:
 							currentPage.StraightTimeValidated = true;
 							break;
-						case ValidateFieldTimeFields.OT:
+						case ValidateFieldTimeFields.Over:
 							currentPage.OvertimeValidated = true;
 							break;
-						case ValidateFieldTimeFields.DT:
+						case ValidateFieldTimeFields.Double:
 							currentPage.DoubletimeValidated = true;
 							break;
 					}
@@ -176,9 +176,9 @@ namespace PrinoZa.Client.Components.FieldTime
 
 					return false;
 				}
-				// A new card gets its server Id here, so the next save on this page targets the
-				// same record.
-				currentPage.IDTime = result.Id;
+				// The saved card gets its server Id here (the page may have moved on during the
+				// post), so the next save of that card targets the same record.
+				timeCard.IDTime = result.Id;
 				logger.LogInformation("Upsert Completed");
 				// The snapshot moves forward only after a successful save, so a failed or
 				// cancelled save is compared again next time.
@@ -519,16 +519,16 @@ namespace PrinoZa.Client.Components.FieldTime
 			form.AddAttribute(96, "style", "margin:.5vw");
 			form.AddMarkupContent(97, "<b>ST :</b>");
 			form.OpenElement(98, "span");
-			// The id combines the field name with EmployeeID, for example "ST" plus the employee's
+			// The id combines the field name with EmployeeID, for example "Straight" plus the employee's
 			// ID, so each card's hour boxes have distinct ids.
-			form.AddAttribute(99, "id", $"{ValidateFieldTimeFields.ST}{currentPage.EmployeeID}");
+			form.AddAttribute(99, "id", $"{ValidateFieldTimeFields.Straight}{currentPage.EmployeeID}");
 			form.OpenComponent<TelerikNumericTextBox<double>>(100);
 			form.AddAttribute(101, "Arrows", false);
 			form.AddAttribute(102, "Value", currentPage.STRAIGHTTIME);
 			form.AddAttribute(103, "ValueExpression", (Expression<Func<double>>)(() => currentPage.STRAIGHTTIME));
 			// Hour boxes save on blur rather than on each change, and they pass their field so
 			// only that field's Validated flag is handled.
-			form.AddAttribute(104, "OnBlur", EventCallback.Factory.Create(this, () => UpsertTimecard(currentPage, ValidateFieldTimeFields.ST)));
+			form.AddAttribute(104, "OnBlur", EventCallback.Factory.Create(this, () => UpsertTimecard(currentPage, ValidateFieldTimeFields.Straight)));
 			form.AddAttribute(105, "ValueChanged", EventCallback.Factory.Create<double>(this, value =>
 			{
 				currentPage.STRAIGHTTIME = value;
@@ -545,12 +545,12 @@ namespace PrinoZa.Client.Components.FieldTime
 			form.AddAttribute(109, "style", "margin: .5vw");
 			form.AddMarkupContent(110, "<b>OT :</b>");
 			form.OpenElement(111, "span");
-			form.AddAttribute(112, "id", $"{ValidateFieldTimeFields.OT}{currentPage.EmployeeID}");
+			form.AddAttribute(112, "id", $"{ValidateFieldTimeFields.Over}{currentPage.EmployeeID}");
 			form.OpenComponent<TelerikNumericTextBox<double>>(113);
 			form.AddAttribute(114, "Arrows", false);
 			form.AddAttribute(115, "Value", currentPage.OVERTIME);
 			form.AddAttribute(116, "ValueExpression", (Expression<Func<double>>)(() => currentPage.OVERTIME));
-			form.AddAttribute(117, "OnBlur", EventCallback.Factory.Create(this, () => UpsertTimecard(currentPage, ValidateFieldTimeFields.OT)));
+			form.AddAttribute(117, "OnBlur", EventCallback.Factory.Create(this, () => UpsertTimecard(currentPage, ValidateFieldTimeFields.Over)));
 			form.AddAttribute(118, "ValueChanged", EventCallback.Factory.Create<double>(this, value =>
 			{
 				currentPage.OVERTIME = value;
@@ -565,12 +565,12 @@ namespace PrinoZa.Client.Components.FieldTime
 			form.AddAttribute(122, "style", "margin: .5vw");
 			form.AddMarkupContent(123, "<b>DT :</b>");
 			form.OpenElement(124, "span");
-			form.AddAttribute(125, "id", $"{ValidateFieldTimeFields.DT}{currentPage.EmployeeID}");
+			form.AddAttribute(125, "id", $"{ValidateFieldTimeFields.Double}{currentPage.EmployeeID}");
 			form.OpenComponent<TelerikNumericTextBox<double>>(126);
 			form.AddAttribute(127, "Arrows", false);
 			form.AddAttribute(128, "Value", currentPage.DOUBLETIME);
 			form.AddAttribute(129, "ValueExpression", (Expression<Func<double>>)(() => currentPage.DOUBLETIME));
-			form.AddAttribute(130, "OnBlur", EventCallback.Factory.Create(this, () => UpsertTimecard(currentPage, ValidateFieldTimeFields.DT)));
+			form.AddAttribute(130, "OnBlur", EventCallback.Factory.Create(this, () => UpsertTimecard(currentPage, ValidateFieldTimeFields.Double)));
 			form.AddAttribute(131, "ValueChanged", EventCallback.Factory.Create<double>(this, value =>
 			{
 				currentPage.DOUBLETIME = value;

@@ -125,7 +125,7 @@ namespace PrinoZa.Client.Components.FieldTime
 
             // Submitting closes the window through WindowMode and PageModelChanged rather than
             // through CloseWindow.
-            pageModel.WindowMode = PrinoZa.Shared.Models.FieldTime.FieldTimePageModel.WindowModes.Closed;
+            pageModel.WindowMode = PrinoZa.Shared.Models.FieldTime.FieldTimePageModel.WindowModes.None;
             await PageModelChanged.InvokeAsync(pageModel);
 
         }

@@ -263,7 +263,7 @@ public class FieldTimeManageJobInfo : ComponentBase
 
     private async Task OnAddJobClicked(AddEditTimeCardViewModel selectedCard)
     {
-        pageModel.WindowMode = WindowModes.EmployeeAddJob;
+        pageModel.WindowMode = WindowModes.AddJob;
 
         await PageModelChanged.InvokeAsync(pageModel);
     }
