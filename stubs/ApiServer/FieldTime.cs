@@ -45,6 +45,44 @@ public static class FieldTimeEndpoints
                 return t == null ? Results.NotFound() : Results.Ok(s.TimeRow(t, s.JobAssignments.FirstOrDefault(a => a.EmployeeID == t.EmployeeID && a.JobNumber == t.JobNumber)));
             }
         });
+        // Manage view: assignments, adding to a job, ratings.
+        g.MapPost("/UpdateJobAssignment", (JobAssignment m, Store s) =>
+        {
+            lock (s.Lock)
+            {
+                var a = s.JobAssignments.FirstOrDefault(x => x.EmployeeID == m.EmployeeID && x.JobNumber == m.JobNumber);
+                if (a == null) return false;
+                (a.SelectedShift, a.TSShift, a.TSTrade, a.TSPerDiem) = (m.SelectedShift, m.TSShift, m.TSTrade, m.TSPerDiem);
+                return true;
+            }
+        });
+        g.MapPost("/DeleteJobAssignment", (JobAssignment m, Store s) =>
+        {
+            lock (s.Lock) return s.JobAssignments.Where(x => x.EmployeeID == m.EmployeeID && x.JobNumber == m.JobNumber && x.UnassignedDate == null).Select(x => x.UnassignedDate = DateTime.Today).Count() > 0;
+        });
+        g.MapGet("/GetNotEmpJobs/{id:int}", async (int id, Store s) =>
+        {
+            await Task.Yield();
+            lock (s.Lock) return s.Jobs.Where(j => !s.JobAssignments.Any(a => a.EmployeeID == id && a.JobNumber == j.JobNumber && a.UnassignedDate == null)).ToList();
+        });
+        g.MapPost("/AddEmployeeToJob", (AddEmployeeToJobRequestModel m, Store s) => { lock (s.Lock) return s.AddToJob(m); });
+        g.MapGet("/GetUnassignedEmployees/{job:int}", (int job, Store s) =>
+        {
+            lock (s.Lock)
+                return s.Employees.Where(e => !s.JobAssignments.Any(a => a.EmployeeID == e.EmpNumber && a.JobNumber == job && a.UnassignedDate == null))
+                    .Select(e => new FieldTimeEmployeeViewModel { EmployeeID = e.EmpNumber, FullName = e.EmpNickName, Layoff = e.Layoff, EMPEMAIL = e.EmpEmail }).ToList();
+        });
+        g.MapGet("/GetRatings", (Store s) => { lock (s.Lock) return s.RatingChoices.Select(r => new Ratings { EmpRate = r }).ToList(); });
+        g.MapPost("/UpsertRatings", (Ratings r, Store s) =>
+        {
+            lock (s.Lock)
+            {
+                s.Ratings.RemoveAll(x => r.EMPRATINGID != 0 && x.EMPRATINGID == r.EMPRATINGID);
+                if (r.EMPRATINGID == 0) r.EMPRATINGID = s.Ratings.Select(x => x.EMPRATINGID).DefaultIfEmpty().Max() + 1;
+                s.Ratings.Add(r);
+                return r.EMPRATINGID;
+            }
+        });
     }
 
     // A stored time card as the home page reads it: Number is the employee, todayTime the card's hours.

@@ -75,8 +75,10 @@ public class Store
             }).Where(c => c.ItemList.Count > 0).ToList();
     }
 
-    // Field time: job assignments, and the page's time rows built from the stored records.
+    // Field time: job assignments, given ratings and the rating choices, and the page's time rows built from the stored records.
     public List<JobAssignment> JobAssignments { get; set; } = [];
+    public List<Ratings> Ratings { get; set; } = [];
+    public List<string> RatingChoices { get; set; } = [];
 
     public List<FieldTimeEmployeeViewModel> TimeRows(GetTimeRecordsParam p)
     {
@@ -125,5 +127,20 @@ public class Store
         }
         else TimeRecords[at] = m;
         return new() { Id = m.IDTime, IsSuccessful = true };
+    }
+
+    // Adds the employee to the job, or re-activates an unassigned assignment; false when already active or the job is unknown.
+    public bool AddToJob(AddEmployeeToJobRequestModel m)
+    {
+        var job = Jobs.FirstOrDefault(j => j.JobNumber == m.JobNumber);
+        var a = JobAssignments.FirstOrDefault(x => x.EmployeeID == m.EmployeeId && x.JobNumber == m.JobNumber);
+        if (job == null || a?.UnassignedDate == null && a != null) return false;
+        if (a == null) JobAssignments.Add(a = new() { EmployeeID = m.EmployeeId, JobNumber = job.JobNumber, JobTitle = job.JobTitle, TSPerDiem = "No",
+            FieldSuper = JobAssignments.FirstOrDefault(x => x.JobNumber == job.JobNumber)?.FieldSuper, CostCode = CostCodes.FirstOrDefault()?.Code ?? 0 });
+        a.UnassignedDate = null;
+        a.SelectedShift = m.TSShift ?? PrinoZa.Shared.Models.Shifts.Day;
+        a.TSShift = PrinoZa.Shared.Utils.EnumExtensions.GetDescription(a.SelectedShift);
+        a.TSTrade = m.TimeRecordTrade ?? a.TSTrade;
+        return true;
     }
 }
