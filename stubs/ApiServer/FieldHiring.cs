@@ -1,4 +1,4 @@
-// Part of the stand-in for the API server (not the real one): /api/FieldHiring, field hiring lookups.
+// Part of the stand-in for the API server (not the real one): /api/FieldHiring, field hiring lookups and an employee's ratings.
 using PrinoZa.Shared.Models.SpecialAgreements;
 
 namespace ApiServer;
@@ -13,5 +13,6 @@ public static class FieldHiringEndpoints
         {
             lock (s.Lock) return s.SpecialAgreements.Any(a => a.EmployeeNumber == employee && a.IsActive && a.Type == SpecialAgreementTypes.KeyEmployee);
         });
+        g.MapGet("/GetEmployeeRatings/{id:int}", (int id, Store s) => { lock (s.Lock) return s.Ratings.Where(r => r.EmployeeID == id).OrderByDescending(r => r.EmpRatingDate).ToList(); });
     }
 }
