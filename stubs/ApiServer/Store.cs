@@ -74,4 +74,13 @@ public class Store
                     .OrderBy(i => i.MenuItemID).Select(i => ItemFor(i, user)).ToList()
             }).Where(c => c.ItemList.Count > 0).ToList();
     }
+
+    // Employee lookup, field time
+    public List<FieldEmployee> FieldEmployees { get; set; } = [];
+    public List<JobAssignment> JobAssignments { get; set; } = [];
+    public List<Ratings> Ratings { get; set; } = [];
+    public List<PrinoZa.Shared.Models.SpecialAgreements.SpecialAgreementGridItemViewModel> SpecialAgreements { get; set; } = [];
+    public List<PrinoZa.Shared.Models.Applicants.ApplicantViewModel> Applicants { get; set; } = [];
+    public List<FieldHiring_Applications> Applications { get; set; } = [];
+    public List<HiringHR> HiringHR { get; set; } = [];
 }

@@ -13,8 +13,6 @@ using BlazorInputFile;
 using Telerik.DataSource;
 using Telerik.DataSource.Extensions;
 using PrinoZa.Shared.Models;
-using PrinoZa.Client.Shared.Email_Form;
-using static PrinoZa.Client.Pages.Justify_Hiring;
 
 namespace PrinoZa.Client.Pages
 {
