@@ -1,4 +1,4 @@
-// Part of the stand-in for the API server (not the real one): /api/FieldTime, so far the home page's hours and PTO.
+// Part of the stand-in for the API server (not the real one): /api/FieldTime, the home page's hours and PTO, the Field Time page and Employee Lookup's job calls.
 using PrinoZa.Shared.Models;
 using PrinoZa.Shared.Models.FieldTime;
 using PrinoZa.Shared.Models.FieldTime.Helpers;
@@ -81,6 +81,16 @@ public static class FieldTimeEndpoints
                 if (r.EMPRATINGID == 0) r.EMPRATINGID = s.Ratings.Select(x => x.EMPRATINGID).DefaultIfEmpty().Max() + 1;
                 s.Ratings.Add(r);
                 return r.EMPRATINGID;
+            }
+        });
+        g.MapPost("/UpdateEmployeesInfoEMERGENCY", (UpdateEmployeesInfoEmergencyRequestModel m, Store s) =>
+        {
+            lock (s.Lock)
+            {
+                var e = s.FieldEmployees.FirstOrDefault(x => x.EmployeeID == m.EmployeeID);
+                if (e == null) return false;
+                e.EmergencyContact = m.EmergencyContact; e.EMPHONEMERGENCY = m.EMPHONEMERGENCY;
+                return true;
             }
         });
     }

@@ -33,6 +33,7 @@ app.MapSpecialAgreement();
 app.MapApplicant();
 app.MapFieldHiring();
 app.MapFieldGases();
+app.MapEmployeeLookup();
 app.MapEmails();
 app.MapFallback("/api/{**rest}", () => Results.NotFound());
 app.MapFallbackToFile("index.html");

@@ -170,6 +170,11 @@ public class Store
         a.TSTrade = m.TimeRecordTrade ?? a.TSTrade;
         return true;
     }
+
+    // Employee lookup: the field employees' details, the hiring applications and their HR records.
+    public List<FieldEmployee> FieldEmployees { get; set; } = [];
+    public List<FieldHiring_Applications> Applications { get; set; } = [];
+    public List<HiringHR> HiringHR { get; set; } = [];
 }
 
 // A file in a packing list's Documents or Photos folder; Source is the seed file under files/.
