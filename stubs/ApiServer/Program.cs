@@ -25,6 +25,7 @@ app.MapLogin();
 app.MapIndex();
 app.MapFieldTime();
 app.MapFieldBudgets();
+app.MapSafetyIncidents();
 app.MapEmails();
 app.MapFallback("/api/{**rest}", () => Results.NotFound());
 app.MapFallbackToFile("index.html");

@@ -74,4 +74,8 @@ public class Store
                     .OrderBy(i => i.MenuItemID).Select(i => ItemFor(i, user)).ToList()
             }).Where(c => c.ItemList.Count > 0).ToList();
     }
+
+    // Safety incidents
+    public List<SafetyIncidentReport> Incidents { get; set; } = [];
+    public List<IncidentEvidence> Evidence { get; set; } = [];
 }

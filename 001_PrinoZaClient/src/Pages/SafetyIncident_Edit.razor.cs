@@ -353,7 +353,7 @@ namespace PrinoZa.Client.Pages
                 AddParagraph(builder, 103, thisReport.Location);
                 builder.AddMarkupContent(105, "<br>");
                 AddFieldLabel(builder, 106, "SELREBEX Supervisors at the time:");
-                AddParagraph(builder, 107, thisReport.SELREBEX_Sup);
+                AddParagraph(builder, 107, thisReport.GENESYS_Sup);
                 builder.AddMarkupContent(109, "<br>");
                 AddFieldLabel(builder, 110, "What work shift:");
                 AddParagraph(builder, 111, thisReport.WorkShift);
@@ -374,7 +374,7 @@ namespace PrinoZa.Client.Pages
                 AddTextBox(builder, 133, thisReport.Location, value => thisReport.Location = value, () => thisReport.Location);
                 builder.AddMarkupContent(139, "<br>");
                 AddFieldLabel(builder, 140, "SELREBEX Supervisors at the time:");
-                AddTextBox(builder, 141, thisReport.SELREBEX_Sup, value => thisReport.SELREBEX_Sup = value, () => thisReport.SELREBEX_Sup);
+                AddTextBox(builder, 141, thisReport.GENESYS_Sup, value => thisReport.GENESYS_Sup = value, () => thisReport.GENESYS_Sup);
                 builder.AddMarkupContent(147, "<br>");
                 AddFieldLabel(builder, 148, "What work shift:");
                 AddTextBox(builder, 149, thisReport.WorkShift, value => thisReport.WorkShift = value, () => thisReport.WorkShift);
