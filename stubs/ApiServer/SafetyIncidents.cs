@@ -1,5 +1,6 @@
 // Part of the stand-in for the API server (not the real one): /api/SafetyIncidents, incident reports with their people, witnesses and evidence.
 using System.Collections.ObjectModel;
+using Microsoft.AspNetCore.Mvc;
 using PrinoZa.Shared.Models;
 
 namespace ApiServer;
@@ -56,7 +57,7 @@ public static class SafetyIncidentsEndpoints
                 return ev.IncidentEvidenceID;
             }
         });
-        g.MapPost("/DeleteEvidence", (int id, Store s) => { lock (s.Lock) return s.Evidence.RemoveAll(e => e.IncidentEvidenceID == id) > 0; });
+        g.MapPost("/DeleteEvidence", ([FromBody] int id, Store s) => { lock (s.Lock) return s.Evidence.RemoveAll(e => e.IncidentEvidenceID == id) > 0; });
         g.MapPost("/SubmitReport/{send:bool}", (bool send, SafetyIncidentReport r, Store s, ILoggerFactory l) =>
         {
             lock (s.Lock)
