@@ -34,6 +34,7 @@ app.MapApplicant();
 app.MapFieldHiring();
 app.MapFieldGases();
 app.MapEmployeeLookup();
+app.MapSafetyIncidents();
 app.MapEmails();
 app.MapFallback("/api/{**rest}", () => Results.NotFound());
 app.MapFallbackToFile("index.html");

@@ -41,13 +41,13 @@ public class HomeTests(ApiServerFactory server) : PageTest(server)
     }
 
     [Fact]
-    public void Adding_a_favourite_lists_it_and_an_invalid_link_reopens_the_window()
+    public async Task Adding_a_favourite_lists_it_and_an_invalid_link_reopens_the_window()
     {
         var page = RenderHome("DanielMorgan@company.example", "Daniel Morgan");
         var home = page.FindComponent<Index>().Instance;
         page.WaitForAssertion(() => Assert.Contains("OSHA", page.Markup), TimeSpan.FromSeconds(10));
 
-        page.InvokeAsync(home.toggleFav);
+        await page.InvokeAsync(home.toggleFav);
         page.Find("#enterLink").Change("no-dot-here");
         page.InvokeAsync(() => page.FindAll("button").First(b => b.TextContent == "Add").Click());
         page.WaitForAssertion(() => Assert.Contains("Please enter a valid link", page.Markup));

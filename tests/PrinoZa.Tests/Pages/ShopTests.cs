@@ -36,9 +36,12 @@ public class ShopTests(ApiServerFactory server) : PageTest(server)
     {
         var page = Open("P24001-002");
 
-        page.WaitForAssertion(() => Assert.Contains("No Photos", page.Markup), TimeSpan.FromSeconds(10));
-        Assert.Contains("No Documents", page.Markup);
-        Assert.Contains("Gasket kit", page.Markup);
+        page.WaitForAssertion(() =>
+        {
+            Assert.Contains("No Photos", page.Markup);
+            Assert.Contains("No Documents", page.Markup);
+            Assert.Contains("Gasket kit", page.Markup);
+        }, TimeSpan.FromSeconds(10));
         Assert.Empty(page.FindAll("a"));
     }
 

@@ -8,6 +8,9 @@ using Microsoft.Extensions.DependencyInjection;
 using PrinoZa.Client;
 using PrinoZa.Client.Shared;
 
+// Page tests wait on rendering and on the in-process server; run one at a time so their timing holds on two cores.
+[assembly: CollectionBehavior(DisableTestParallelization = true)]
+
 namespace PrinoZa.Tests.Support;
 
 /// <summary>
