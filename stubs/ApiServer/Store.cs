@@ -175,6 +175,7 @@ public class Store
     public List<FieldEmployee> FieldEmployees { get; set; } = [];
     public List<FieldHiring_Applications> Applications { get; set; } = [];
     public List<HiringHR> HiringHR { get; set; } = [];
+
     // Safety incidents
     public List<SafetyIncidentReport> Incidents { get; set; } = [];
     public List<IncidentEvidence> Evidence { get; set; } = [];
