@@ -30,10 +30,11 @@ public class FieldTimeManageTests : PageTest
         page = await FieldTimeTests.OpenJob(this, SignIn);
         await Click("Manage");
         page.WaitForAssertion(() => Assert.Equal(2, page.FindAll("[role=button].card-header").Count), Wait);
-        await page.InvokeAsync(() => page.FindAll("[role=button].card-header")[card].Click());
+        await page.InvokeAsync(() => page.FindAll("[role=button].card-header")[card].ClickAsync(new()));
     }
 
-    Task Click(string text, int nth = 0) => page.InvokeAsync(() => page.FindAll("button").Where(b => b.TextContent.Trim() == text).ElementAt(nth).Click());
+    // Awaits the click's handler; for a handler that waits on a dialog, start it and answer the dialog before awaiting.
+    Task Click(string text, int nth = 0) => page.InvokeAsync(() => page.FindAll("button").Where(b => b.TextContent.Trim() == text).ElementAt(nth).ClickAsync(new()));
 
     IElement Row(string text) => page.FindAll("tr").First(r => r.TextContent.Contains(text));
 
@@ -59,7 +60,7 @@ public class FieldTimeManageTests : PageTest
     public async Task Each_cards_Job_Info_lists_that_employees_assignments()
     {
         await Manage(0);
-        await page.InvokeAsync(() => page.FindAll("[role=button].card-header")[1].Click());
+        await page.InvokeAsync(() => page.FindAll("[role=button].card-header")[1].ClickAsync(new()));
         var cards = page.FindAll("div.card.mb-2");
         Assert.Contains("Tank Farm Piping", cards[0].TextContent);
         Assert.Contains($"Unassigned on {new DateTime(2025, 5, 30).ToShortDateString()}", cards[0].TextContent);
@@ -72,9 +73,11 @@ public class FieldTimeManageTests : PageTest
     public async Task Changing_shift_trade_or_per_diem_after_confirming_is_stored_and_a_trade_change_is_mailed()
     {
         await Manage(0);
-        await page.InvokeAsync(() => Row("Tank Farm").Children[4].Click());
+        await page.InvokeAsync(() => Row("Tank Farm").Children[4].ClickAsync(new()));
+        // The trade list comes from the panel's own load of the trades.
+        page.WaitForAssertion(() => Assert.Contains("WELDER", Row("Tank Farm").QuerySelector("select").TextContent), Wait);
         await Answer(() => Row("Tank Farm").QuerySelector("select").ChangeAsync(new ChangeEventArgs { Value = "1" }), "Change default trade to WELDER?");
-        await page.InvokeAsync(() => Row("Tank Farm").Children[3].Click());
+        await page.InvokeAsync(() => Row("Tank Farm").Children[3].ClickAsync(new()));
         await Answer(() => Row("Tank Farm").QuerySelector("select").ChangeAsync(new ChangeEventArgs { Value = "0" }), "Change default shift to Day?");
         await Answer(() => Row("Tank Farm").QuerySelector("input[type=checkbox]").ChangeAsync(new ChangeEventArgs { Value = false }), "Change default per diem setting to No?");
 
@@ -84,7 +87,7 @@ public class FieldTimeManageTests : PageTest
         page.WaitForAssertion(() => Assert.Contains(Server.Store.Emails, m => m.sSubject == "Trade changed on job 24001: Daniel Morgan"
             && m.sMessage.Contains("from PIPEFITTER to WELDER by Sarah Chen")), Wait);
 
-        await page.InvokeAsync(() => Row("Boiler").Children[4].Click());
+        await page.InvokeAsync(() => Row("Boiler").Children[4].ClickAsync(new()));
         var alert = page.InvokeAsync(() => Row("Boiler").QuerySelector("select").ChangeAsync(new ChangeEventArgs { Value = "1" }));
         page.WaitForAssertion(() => Assert.Contains("Cannot change. Employee is not assigned to this job.", page.Find(".k-dialog").TextContent), Wait);
         await Click("OK");
@@ -100,8 +103,11 @@ public class FieldTimeManageTests : PageTest
         await Answer(() => Row("Tank Farm").QuerySelector("button").ClickAsync(new()), "Are you sure you want to unassign this employee from job 24002?");
 
         page.WaitForAssertion(() => Assert.Equal(DateTime.Today, Stored(1001, 24002).UnassignedDate), Wait);
-        page.WaitForAssertion(() => Assert.Contains($"Unassigned on {DateTime.Today.ToShortDateString()}", Row("Tank Farm").TextContent), Wait);
-        Assert.True(Row("Refinery").QuerySelector("button").HasAttribute("disabled"));
+        page.WaitForAssertion(() =>
+        {
+            Assert.Contains($"Unassigned on {DateTime.Today.ToShortDateString()}", Row("Tank Farm").TextContent);
+            Assert.True(Row("Refinery").QuerySelector("button").HasAttribute("disabled"));
+        }, Wait);
     }
 
     [Fact]
@@ -126,14 +132,14 @@ public class FieldTimeManageTests : PageTest
         page.WaitForAssertion(() => Assert.Contains("E - Do Not Hire", page.Find(".k-window select.reviewpopup").TextContent), Wait);
         foreach (var (rating, message) in new[] { ((string)null, "Rating cannot be empty."), ("4", "Please enter a reason for your rating.") })
         {
-            if (rating != null) await page.InvokeAsync(() => page.Find(".k-window select.reviewpopup").Change(rating));
+            if (rating != null) await page.InvokeAsync(() => page.Find(".k-window select.reviewpopup").ChangeAsync(new() { Value = rating }));
             var submit = Click("Submit");
             page.WaitForAssertion(() => Assert.Contains(message, page.Find(".k-dialog").TextContent), Wait);
             await Click("OK");
             await submit;
         }
-        await page.InvokeAsync(() => page.Find("textarea[placeholder^='Enter Employee']").Input("Walked off the job"));
-        await page.InvokeAsync(() => page.Find("textarea[placeholder^='Please indicate']").Input("Hard check"));
+        await page.InvokeAsync(() => page.Find("textarea[placeholder^='Enter Employee']").InputAsync(new() { Value = "Walked off the job" }));
+        await page.InvokeAsync(() => page.Find("textarea[placeholder^='Please indicate']").InputAsync(new() { Value = "Hard check" }));
         await Click("Submit");
 
         page.WaitForAssertion(() => Assert.Contains("(laid off)", page.FindAll("div.card.mb-2")[0].TextContent), Wait);

@@ -44,8 +44,11 @@ public class FieldTimeTests(ApiServerFactory server) : PageTest(server)
         Assert.DoesNotContain("Tom Baker", page.Markup);
 
         await page.InvokeAsync(() => page.Find("input.k-datepicker").Change(DateTime.Today.AddDays(-1).ToString("yyyy-MM-dd")));
-        page.WaitForAssertion(() => Assert.DoesNotContain("Valve replacement", page.Markup), Wait);
-        Assert.Contains("<td>8</td><td>2</td><td>0</td><td>10</td>", page.Markup);
+        page.WaitForAssertion(() =>
+        {
+            Assert.DoesNotContain("Valve replacement", page.Markup);
+            Assert.Contains("<td>8</td><td>2</td><td>0</td><td>10</td>", page.Markup);
+        }, Wait);
 
         await page.InvokeAsync(() => page.FindAll("select.k-dropdownlist")[1].Change("1"));
         page.WaitForAssertion(() => Assert.DoesNotContain("Daniel Morgan - 1001", page.Markup), Wait);
@@ -57,6 +60,8 @@ public class FieldTimeTests(ApiServerFactory server) : PageTest(server)
         var page = await OpenJob();
         await page.InvokeAsync(() => Button(page, "Add Time").Click());
         page.WaitForElement("#STHours", Wait);
+        // The window loads its assignments, cost codes, trades and, last, change orders; pick only once all are in.
+        page.WaitForAssertion(() => Assert.Contains("000 - Base Contract", page.FindAll(".k-window select")[4].TextContent), Wait);
 
         await page.InvokeAsync(() => page.Find("#STHours").Change("12"));
         page.WaitForAssertion(() => Assert.Contains("Employee has already worked 16 hours today.", page.Markup), Wait);
@@ -66,10 +71,13 @@ public class FieldTimeTests(ApiServerFactory server) : PageTest(server)
         await page.InvokeAsync(() => page.FindAll(".k-window select")[2].Change("1"));
         await page.InvokeAsync(() => page.Find(".k-window button.k-switch").Click());
         await page.InvokeAsync(() => page.Find(".k-window textarea").Input("Pump work"));
-        await page.InvokeAsync(() => Button(page, "Save").Click());
+        await page.InvokeAsync(() => Button(page, "Save").ClickAsync(new()));
 
-        page.WaitForAssertion(() => Assert.Contains("<td>Pump work</td>", page.Markup), Wait);
-        Assert.Empty(page.FindAll(".k-window"));
+        page.WaitForAssertion(() =>
+        {
+            Assert.Contains("<td>Pump work</td>", page.Markup);
+            Assert.Empty(page.FindAll(".k-window"));
+        }, Wait);
         var saved = Server.Store.TimeRecords.Single(t => t.Notes == "Pump work");
         Assert.Equal((1001, 24001, 200f, 1d, "Yes", "000", true, Shifts.Day), (saved.EmployeeID, saved.JobNumber, saved.CostCode, saved.STRAIGHTTIME, saved.PerDiem, saved.ChangeOrder, saved.ZaltanexCheckBox, saved.ShiftWorked));
 
@@ -98,7 +106,7 @@ public class FieldTimeTests(ApiServerFactory server) : PageTest(server)
         await page.InvokeAsync(() => Blur(page, "Straight1002"));
         Assert.Contains(Today(1002), t => t.JobNumber == 24001 && t.STRAIGHTTIME == 2);
 
-        await page.InvokeAsync(() => page.Find(".k-window-action").Click());
+        await page.InvokeAsync(() => page.Find(".k-window-action").ClickAsync(new()));
         page.WaitForAssertion(() => Assert.Empty(page.FindAll(".k-window")), Wait);
     }
 
@@ -111,7 +119,7 @@ public class FieldTimeTests(ApiServerFactory server) : PageTest(server)
         await page.InvokeAsync(() => page.Find("#Straight1001 input").Change("5"));
         await page.InvokeAsync(() => Blur(page, "Straight1001"));
         Assert.Equal(5, Server.Store.TimeRecords.Single(t => t.IDTime == 1).STRAIGHTTIME);
-        await page.InvokeAsync(() => page.Find(".k-window-action").Click());
+        await page.InvokeAsync(() => page.Find(".k-window-action").ClickAsync(new()));
 
         page.WaitForAssertion(() => Assert.Empty(page.FindAll(".k-window")), Wait);
         await page.InvokeAsync(() => Button(page, "Edit Time", 1).Click());
@@ -137,7 +145,7 @@ public class FieldTimeTests(ApiServerFactory server) : PageTest(server)
         await page.InvokeAsync(() => page.Find("#Straight1001 input").Change("3"));
         await page.InvokeAsync(() => Blur(page, "Straight1001"));
         Assert.Equal("8", page.Find("#Straight1001 input").GetAttribute("value"));
-        await page.InvokeAsync(() => page.Find(".k-window-action").Click());
+        await page.InvokeAsync(() => page.Find(".k-window-action").ClickAsync(new()));
 
         await page.InvokeAsync(() => page.Find("input.k-datepicker").Change(DateTime.Today.AddDays(-14).ToString("yyyy-MM-dd")));
         page.WaitForAssertion(() => Assert.DoesNotContain("<td>10</td>", page.Markup), Wait);
@@ -166,8 +174,14 @@ public class FieldTimeTests(ApiServerFactory server) : PageTest(server)
         Assert.Equal(PayPeriodHelpers.IsInTimeEntryAdjustmentRequiredPeriod(now), adjustment.Count == 1);
         if (adjustment.Count == 0) return;
         var notes = (NotificationService)Services.GetRequiredService<INotificationService>();
-        notes.OnShowConfirmation += (_, _, _, _) => notes.SetConfirmDecision(true);
-        await page.InvokeAsync(() => page.Find(".k-window .Class_PerDiem").Click());
+        // The service sets up its answer only after telling listeners, so answer once it has asked.
+        var asked = false;
+        notes.OnShowConfirmation += (_, _, _, _) => asked = true;
+        notes.OnCloseConfirmation += () => { };
+        var click = page.InvokeAsync(() => page.Find(".k-window .Class_PerDiem").ClickAsync(new()));
+        page.WaitForAssertion(() => Assert.True(asked), Wait);
+        await page.InvokeAsync(() => notes.SetConfirmDecision(true));
+        await click;
         page.WaitForAssertion(() => Assert.Equal(PayPeriodHelpers.PreviousPayPeriod(now).Start.ToString("yyyy-MM-dd"), page.Find(".k-window input[type=date]").GetAttribute("min")), Wait);
     }
 }
