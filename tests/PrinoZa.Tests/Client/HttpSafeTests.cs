@@ -10,8 +10,9 @@ public class HttpSafeTests(ApiServerFactory server) : PageTest(server)
 {
     private HttpSafe Http => Services.GetRequiredService<HttpSafe>();
 
+    // The e-mail is posted without being awaited; read the store under its lock, as the server writes it.
     private void WaitForErrorEmail(string about)
-        => Assert.True(SpinWait.SpinUntil(() => Server.Store.Emails.Any(e => e.sMessage?.Contains(about) == true), 5000));
+        => Assert.True(SpinWait.SpinUntil(() => { lock (Server.Store.Lock) return Server.Store.Emails.Any(e => e.sMessage?.Contains(about) == true); }, 10000));
 
     [Fact]
     public async Task A_failed_get_returns_default_and_emails_the_error()

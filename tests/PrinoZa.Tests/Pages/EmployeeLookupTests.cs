@@ -1,4 +1,5 @@
 extern alias Server;
+using System.ComponentModel;
 using System.Reflection;
 using System.Text.RegularExpressions;
 using Bunit;
@@ -17,7 +18,21 @@ public class EmployeeLookupTests(ApiServerFactory server) : PageTest(server)
     {
         SignIn("SarahChen@company.example", "Sarah Chen");
         page = Render<TelerikRootComponent>(p => p.AddChildContent<EmployeeLookup>());
+        // The page's one-second tick calls StateHasChanged; in the browser it runs on the UI thread, here on a timer
+        // thread, where the failed refresh briefly marks a render as pending and so swallows the test's own renders.
+        // Deliver the tick on the renderer's dispatcher, as the browser does.
+        var timer = (System.Timers.Timer)typeof(EmployeeLookup).GetField("timer", BindingFlags.NonPublic | BindingFlags.Instance)
+            .GetValue(page.FindComponent<EmployeeLookup>().Instance);
+        timer.SynchronizingObject = new OnRenderer(page);
         page.WaitForAssertion(() => Assert.Empty(page.FindAll(".loading-panel-wrapper")), TimeSpan.FromSeconds(10));
+    }
+
+    private sealed class OnRenderer(IRenderedComponent<TelerikRootComponent> page) : ISynchronizeInvoke
+    {
+        public bool InvokeRequired => true;
+        public IAsyncResult BeginInvoke(Delegate method, object[] args) => page.InvokeAsync(() => method.DynamicInvoke(args));
+        public object EndInvoke(IAsyncResult result) => null;
+        public object Invoke(Delegate method, object[] args) => throw new NotSupportedException();
     }
 
     // Every find-and-trigger runs on the renderer's dispatcher, so no render slips in between.
@@ -29,8 +44,8 @@ public class EmployeeLookupTests(ApiServerFactory server) : PageTest(server)
         if (commit) page.Find($"input[placeholder='{box}']").Change(value);
     });
 
-    // The page applies typed text on its one-second tick, whose own refresh cannot reach the test renderer:
-    // wait for the tick to copy the text, then render.
+    // The page applies typed text on its one-second tick: wait for the tick to copy the text, then render
+    // (after the tick, on the dispatcher) so the list is read as it stands with that text.
     private string[] Search(string name = null, string id = null)
     {
         if (name != null) Type("Employee Name", name);
@@ -119,7 +134,9 @@ public class EmployeeLookupTests(ApiServerFactory server) : PageTest(server)
         OpenLookup();
         OpenEmployee("Daniel Morgan");
         Click(".card-header", "Employee Info:");
+        // Each change posts both fields; waiting for the first save keeps it from landing after the second.
         Type("Emergency Contact", "Ann Morgan", true);
+        page.WaitForAssertion(() => Assert.Equal("Ann Morgan", Server.Store.FieldEmployees.Single(e => e.EmployeeID == 1001).EmergencyContact), TimeSpan.FromSeconds(10));
         Type("Emergency Phone", "555-0777", true);
         page.WaitForAssertion(() => Assert.Equal("555-0777", Server.Store.FieldEmployees.Single(e => e.EmployeeID == 1001).EMPHONEMERGENCY), TimeSpan.FromSeconds(10));
         Click(".tbGoBack");
@@ -172,8 +189,8 @@ public class EmployeeLookupTests(ApiServerFactory server) : PageTest(server)
         Saved(a => a.DateEmployeeStart == new DateTime(2025, 4, 7));
 
         Click("a.nav-link", "Contact Info");
-        Assert.Contains("555.010.1000", page.Markup);
-        Assert.Contains("Checking", page.Markup);
+        // The bank details come from the hiring record the editor loads on its own.
+        page.WaitForAssertion(() => { Assert.Contains("555.010.1000", page.Markup); Assert.Contains("Checking", page.Markup); }, TimeSpan.FromSeconds(10));
         Click("a.nav-link", "Checklist");
         Click("tr", "Questionnaire Flags");
         Assert.Equal("Checklist", page.Find("a.nav-link.active").TextContent);

@@ -1,3 +1,4 @@
+using AngleSharp.Dom;
 using Bunit;
 using Microsoft.AspNetCore.Components;
 using Microsoft.Extensions.DependencyInjection;
@@ -46,31 +47,36 @@ public class HomeTests(ApiServerFactory server) : PageTest(server)
         var page = RenderHome("DanielMorgan@company.example", "Daniel Morgan");
         var home = page.FindComponent<Index>().Instance;
         page.WaitForAssertion(() => Assert.Contains("OSHA", page.Markup), TimeSpan.FromSeconds(10));
+        IElement Button(string text) => page.FindAll("button").First(b => b.TextContent == text);
 
         await page.InvokeAsync(home.toggleFav);
-        page.Find("#enterLink").Change("no-dot-here");
-        page.InvokeAsync(() => page.FindAll("button").First(b => b.TextContent == "Add").Click());
+        await page.Find("#enterLink").ChangeAsync(new() { Value = "no-dot-here" });
+        // Add waits on the alert, so it finishes only once the alert is closed.
+        var adding = Button("Add").ClickAsync(new());
         page.WaitForAssertion(() => Assert.Contains("Please enter a valid link", page.Markup));
-        page.FindAll("button").First(b => b.TextContent == "OK").Click();
+        await Button("OK").ClickAsync(new());
+        await adding;
         page.WaitForAssertion(() => Assert.True(home.favoriteView));
 
-        page.Find("#enterLink").Change("intranet.company.example/news");
-        page.Find("#enterLinkName").Change("News");
-        page.FindAll("button").First(b => b.TextContent == "Add").Click();
+        await page.Find("#enterLink").ChangeAsync(new() { Value = "intranet.company.example/news" });
+        await page.Find("#enterLinkName").ChangeAsync(new() { Value = "News" });
+        await Button("Add").ClickAsync(new());
 
         page.WaitForAssertion(() => Assert.Contains(">News<", page.Markup));
         Assert.Contains(Server.Store.Favorites, f => f.LinkTitle == "News" && f.Link == "https://intranet.company.example/news");
     }
 
     [Fact]
-    public void Removing_a_favourite_after_confirming_drops_it()
+    public async Task Removing_a_favourite_after_confirming_drops_it()
     {
         var page = RenderHome("DanielMorgan@company.example", "Daniel Morgan");
         page.WaitForAssertion(() => Assert.Contains("Weather", page.Markup), TimeSpan.FromSeconds(10));
 
-        page.FindAll("li, .k-listview-item").First(e => e.TextContent.Contains("Weather")).QuerySelector("button").Click();
-        page.WaitForAssertion(() => Assert.Contains("OK", page.Markup));
-        page.FindAll("button").First(b => b.TextContent == "OK").Click();
+        // Remove waits on the confirmation, so it finishes only once that is answered.
+        var removing = page.FindAll("li, .k-listview-item").First(e => e.TextContent.Contains("Weather")).QuerySelector("button").ClickAsync(new());
+        page.WaitForAssertion(() => { Assert.Contains("OK", page.Markup); Assert.Contains(page.FindAll("button"), b => b.TextContent == "OK"); });
+        await page.FindAll("button").First(b => b.TextContent == "OK").ClickAsync(new());
+        await removing;
 
         page.WaitForAssertion(() => Assert.DoesNotContain("Weather", page.Markup));
     }
@@ -79,7 +85,7 @@ public class HomeTests(ApiServerFactory server) : PageTest(server)
 public class LayoutTests(ApiServerFactory server) : PageTest(server)
 {
     [Fact]
-    public void The_drawer_holds_the_users_categories_after_sign_in_and_only_the_root_after_sign_out()
+    public async Task The_drawer_holds_the_users_categories_after_sign_in_and_only_the_root_after_sign_out()
     {
         var auth = AddAuthorization();
         auth.SetAuthorized("Daniel Morgan");
@@ -92,7 +98,7 @@ public class LayoutTests(ApiServerFactory server) : PageTest(server)
         Assert.Contains(drawer, d => d.Text == "Field" && d.Children.Any(c => c.Text == "Field Time"));
         Assert.Equal("DanielMorgan", LocalStorage.GetItem<Employee>("thisEmployee").EmpUserName);
 
-        layout.InvokeAsync(auth.SetNotAuthorized);
+        await layout.InvokeAsync(auth.SetNotAuthorized);
 
         layout.WaitForAssertion(() => Assert.Single(LocalStorage.GetItem<List<DrawerItem>>("myDrawer")));
         Assert.Null(LocalStorage.GetItem<Employee>("thisEmployee").EmpUserName);

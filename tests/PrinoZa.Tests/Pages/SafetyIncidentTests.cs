@@ -92,7 +92,9 @@ public class SafetyIncidentTests(ApiServerFactory server) : PageTest(server)
         await Click(page, "Start Incident Report");
 
         Wait(page, () => Assert.Contains("Property Damage", page.Find(".card-header").TextContent));
-        var made = Server.Store.Incidents.Last();
+        // The newest report, by id: saving a report (as an earlier page does when it closes) moves it to the end of the list.
+        SafetyIncidentReport made;
+        lock (Server.Store.Lock) made = Server.Store.Incidents.MaxBy(r => r.pkID);
         Assert.Equal((4, 24003, "Field", "Sarah Chen"), (made.IncidentType, made.JobNumber, made.Location, made.EnteredBy));
         Assert.Contains(made.IncNum, page.Find(".card-header").TextContent);
     }
