@@ -1,3 +1,4 @@
+using AngleSharp.Dom;
 using Bunit;
 using MatBlazor;
 using Microsoft.AspNetCore.Components;
@@ -19,27 +20,34 @@ public class DrawingsTests(ApiServerFactory server) : PageTest(server)
         page = Render<TelerikRootComponent>(p => p.AddChildContent<TPage>().AddChildContent<MatToastContainer>());
     }
 
-    private void PickJob(string text) => page.WaitForAssertion(() =>
+    // Waits for the element, then finds it again and raises the event on the renderer's dispatcher, so no render slips in between.
+    private async Task Fire(Func<IElement> find, Func<IElement, Task> raise)
     {
-        page.Find(".k-combobox input").Input(text);
-        page.Find("li.k-list-item").MouseDown();
-    });
+        page.WaitForAssertion(() => find());
+        await page.InvokeAsync(() => raise(find()));
+    }
+
+    private async Task PickJob(string text)
+    {
+        await Fire(() => page.Find(".k-combobox input"), e => e.InputAsync(new() { Value = text }));
+        await Fire(() => page.Find("li.k-list-item"), e => e.MouseDownAsync(new()));
+    }
 
     // The DWNo of each drawing in the grid.
     private string[] Drawings() => page.FindAll(".k-grid tbody tr:not(.k-grid-norecords)").Select(r => r.Children[0].TextContent).ToArray();
 
     [Fact]
-    public void Drawing_list_shows_the_picked_jobs_drawings_filters_by_search_and_empties_when_cleared()
+    public async Task Drawing_list_shows_the_picked_jobs_drawings_filters_by_search_and_empties_when_cleared()
     {
         Open<DrawingLists>();
-        PickJob("24001");
+        await PickJob("24001");
         page.WaitForAssertion(() => Assert.Equal(["24001-P-101", "24001-P-102", "24001-P-201", "24001-S-301", "24001-P-103"], Drawings()));
         Assert.Equal("24001", LocalStorage.GetItemAsString("selectedJob"));
 
-        page.Find(".k-grid-search").Input("Valve");
+        await Fire(() => page.Find(".k-grid-search"), e => e.InputAsync(new() { Value = "Valve" }));
         page.WaitForAssertion(() => Assert.Equal(["24001-P-201"], Drawings()));
 
-        page.Find(".k-clear-value").Click();
+        await Fire(() => page.Find(".k-clear-value"), e => e.ClickAsync(new()));
         page.WaitForAssertion(() => Assert.Empty(Drawings()));
     }
 
@@ -48,39 +56,41 @@ public class DrawingsTests(ApiServerFactory server) : PageTest(server)
     [InlineData("On Hold", "24001-S-301")]
     [InlineData("In Process", "24001-P-102")]
     [InlineData("Released", "24001-P-101 24001-P-103")]
-    public void Status_radio_filters_the_remembered_jobs_drawings_and_All_shows_them_again(string status, string drawings)
+    public async Task Status_radio_filters_the_remembered_jobs_drawings_and_All_shows_them_again(string status, string drawings)
     {
         LocalStorage.SetItem("selectedJob", 24001);
         Open<DrawingLists>();
         page.WaitForAssertion(() => Assert.Equal(5, Drawings().Length));
 
-        Status(status);
+        await Status(status);
         page.WaitForAssertion(() => Assert.Equal(drawings.Split(' '), Drawings()));
-        Status("All");
+        await Status("All");
         page.WaitForAssertion(() => Assert.Equal(5, Drawings().Length));
 
-        void Status(string text) => page.FindAll(".k-radio-list-item label").First(l => l.TextContent == text).QuerySelector("input").Change(true);
+        Task Status(string text) => Fire(() => page.FindAll(".k-radio-list-item label").First(l => l.TextContent == text).QuerySelector("input"), e => e.ChangeAsync(new() { Value = true }));
     }
 
     [Theory]
     [InlineData(24001, "$42.50 $45.10 12,000 9,800 2,200", "000 Base Contract 10,000 8,600 1,400|001 Extra Valves 2,000 1,200 800")]
     [InlineData(24003, "$39.75 $41.20 5,000 5,600 -600", "000 Base Contract 4,000 4,700 -700|001 Added Scope 1,000 900 100")]
-    public void Field_budget_shows_the_totals_row_apart_from_one_row_per_change_order(int job, string totals, string changeOrders)
+    public async Task Field_budget_shows_the_totals_row_apart_from_one_row_per_change_order(int job, string totals, string changeOrders)
     {
         Open<FieldBudgets>();
-        PickJob(job.ToString());
+        await PickJob(job.ToString());
 
         page.WaitForAssertion(() =>
-            Assert.Equal(totals, string.Join(" ", page.FindAll("div[style*=lightgray] span[style*='float:right']").Select(s => s.TextContent))));
-        Assert.Equal(changeOrders.Split('|'), page.FindAll("table tr").Skip(1)
-            .Select(r => string.Join(" ", r.Children.SelectMany(c => c.TextContent.Split(['\r', '\n', ' '], StringSplitOptions.RemoveEmptyEntries)))));
+        {
+            Assert.Equal(totals, string.Join(" ", page.FindAll("div[style*=lightgray] span[style*='float:right']").Select(s => s.TextContent)));
+            Assert.Equal(changeOrders.Split('|'), page.FindAll("table tr").Skip(1)
+                .Select(r => string.Join(" ", r.Children.SelectMany(c => c.TextContent.Split(['\r', '\n', ' '], StringSplitOptions.RemoveEmptyEntries)))));
+        });
     }
 
     [Fact]
-    public void Field_budget_of_a_job_without_one_warns_and_clears_the_selection()
+    public async Task Field_budget_of_a_job_without_one_warns_and_clears_the_selection()
     {
         Open<FieldBudgets>();
-        PickJob("24002");
+        await PickJob("24002");
 
         page.WaitForAssertion(() =>
         {

@@ -17,17 +17,17 @@ public class FieldToolRequestTests(ApiServerFactory server) : PageTest(server)
     }
 
     [Fact]
-    public void Changed_date_required_and_notes_are_stored_and_shown_on_reopening()
+    public async Task Changed_date_required_and_notes_are_stored_and_shown_on_reopening()
     {
         SignIn("DanielMorgan@company.example", "Daniel Morgan");
         var page = Open();
         var date = DateTime.Today.AddDays(10).ToString("yyyy-MM-dd");
 
         var toaster = (MatToaster)Services.GetRequiredService<IMatToaster>();
-        page.Find("input[type=date]").Change(date);
+        await page.Find("input[type=date]").ChangeAsync(new() { Value = date });
         page.WaitForAssertion(() => Assert.Single(toaster.Toasts, t => t.Message == "Header Updated"), TimeSpan.FromSeconds(10));
-        page.Find("textarea").Input("Bring the big torque wrench");
-        page.Find("textarea").Change("Bring the big torque wrench");
+        await page.Find("textarea").InputAsync(new() { Value = "Bring the big torque wrench" });
+        await page.Find("textarea").ChangeAsync(new() { Value = "Bring the big torque wrench" });
         page.WaitForAssertion(() => Assert.Equal(2, toaster.Toasts.Count(t => t.Message == "Header Updated")), TimeSpan.FromSeconds(10));
         var reopened = Open();
         Assert.Equal(date, reopened.Find("input[type=date]").GetAttribute("value"));
@@ -35,13 +35,13 @@ public class FieldToolRequestTests(ApiServerFactory server) : PageTest(server)
     }
 
     [Fact]
-    public void Tool_suggestion_switch_is_remembered()
+    public async Task Tool_suggestion_switch_is_remembered()
     {
         SignIn("DanielMorgan@company.example", "Daniel Morgan");
         var page = Open();
         Assert.Equal("false", page.Find(".tooltipToggle").GetAttribute("aria-pressed"));
 
-        page.Find(".tooltipToggle").Click();
+        await page.Find(".tooltipToggle").ClickAsync(new());
 
         Assert.Equal("true", Open().Find(".tooltipToggle").GetAttribute("aria-pressed"));
     }

@@ -1,5 +1,7 @@
+using AngleSharp.Dom;
 using Bunit;
 using MatBlazor;
+using Microsoft.AspNetCore.Components;
 using PrinoZa.Client.Pages;
 using PrinoZa.Client.Shared;
 using PrinoZa.Tests.Support;
@@ -14,37 +16,44 @@ public class PermissionsTests(ApiServerFactory server) : PageTest(server)
     // The page with the toaster the layout places beside it.
     private void Open() => page = Render<TelerikRootComponent>(p => p.AddChildContent<ApplicationPermissions>().AddChildContent<MatToastContainer>());
 
-    private void Pick(string scope, string text) => page.WaitForAssertion(() =>
+    // Waits for the element, then finds it again and raises the event on the renderer's dispatcher, so no render slips in between.
+    private static async Task Fire<T>(IRenderedComponent<T> on, Func<IElement> find, Func<IElement, Task> raise) where T : IComponent
     {
-        page.Find(scope + " .k-combobox input").Input(text);
-        page.Find(scope + " li.k-list-item").MouseDown();
-    });
+        on.WaitForAssertion(() => find());
+        await on.InvokeAsync(() => raise(find()));
+    }
 
-    private void Click(string selector) => page.WaitForAssertion(() => page.Find(selector).Click());
+    private async Task Pick(string scope, string text)
+    {
+        await Fire(page, () => page.Find(scope + " .k-combobox input"), e => e.InputAsync(new() { Value = text }));
+        await Fire(page, () => page.Find(scope + " li.k-list-item"), e => e.MouseDownAsync(new()));
+    }
 
-    private void ClickIn(string scope, string row, string title) => page.WaitForAssertion(() =>
-        page.FindAll(scope + " tbody tr").First(r => r.TextContent.Contains(row)).QuerySelector($"div[title='{title}']").Click());
+    private Task Click(string selector) => Fire(page, () => page.Find(selector), e => e.ClickAsync(new()));
+
+    private Task ClickIn(string scope, string row, string title) => Fire(page, () =>
+        page.FindAll(scope + " tbody tr").First(r => r.TextContent.Contains(row)).QuerySelector($"div[title='{title}']") ?? throw new ElementNotFoundException(title), e => e.ClickAsync(new()));
 
     // The main grid's rows (Category and App text).
     private string[] Apps() => page.Find(".k-grid").QuerySelectorAll("tbody tr:not(.k-grid-norecords)").Select(r => r.TextContent).ToArray();
 
     [Fact]
-    public void Picking_an_employee_lists_their_apps_and_clearing_the_picker_empties_the_grid()
+    public async Task Picking_an_employee_lists_their_apps_and_clearing_the_picker_empties_the_grid()
     {
         Open();
-        Pick("", "Tom");
+        await Pick("", "Tom");
         page.WaitForAssertion(() => Assert.Collection(Apps(), a => Assert.Contains("Field Time", a), a => Assert.Contains("Home", a)));
 
-        Click(".k-clear-value");
+        await Click(".k-clear-value");
         page.WaitForAssertion(() => Assert.Empty(Apps()));
     }
 
     [Fact]
-    public void Trash_icon_revokes_the_app_and_says_so()
+    public async Task Trash_icon_revokes_the_app_and_says_so()
     {
         Open();
-        Pick("", "Daniel");
-        ClickIn("", "Field Gases", "Delete App");
+        await Pick("", "Daniel");
+        await ClickIn("", "Field Gases", "Delete App");
 
         page.WaitForAssertion(() =>
         {
@@ -55,14 +64,14 @@ public class PermissionsTests(ApiServerFactory server) : PageTest(server)
     }
 
     [Fact]
-    public void Add_apps_window_grants_one_app_or_a_whole_category()
+    public async Task Add_apps_window_grants_one_app_or_a_whole_category()
     {
         Open();
-        Pick("", "Sarah");
-        Click("div[title='Add Apps'] ic");
-        ClickIn(".k-window", "Under Construction", "Add App");
+        await Pick("", "Sarah");
+        await Click("div[title='Add Apps'] ic");
+        await ClickIn(".k-window", "Under Construction", "Add App");
         page.WaitForAssertion(() => Assert.Contains(Apps(), a => a.Contains("Under Construction")));
-        ClickIn(".k-window", "Error Page", "Add Category");
+        await ClickIn(".k-window", "Error Page", "Add Category");
 
         page.WaitForAssertion(() =>
         {
@@ -76,14 +85,14 @@ public class PermissionsTests(ApiServerFactory server) : PageTest(server)
     }
 
     [Fact]
-    public void Add_app_to_multiple_window_grants_it_to_one_employee_and_revokes_it_from_another()
+    public async Task Add_app_to_multiple_window_grants_it_to_one_employee_and_revokes_it_from_another()
     {
         Open();
-        Click("div[title='Add App To Multiple'] ic");
-        Pick(".k-window", "Drawing");
-        ClickIn(".k-window", "Daniel Morgan", "Add App");
+        await Click("div[title='Add App To Multiple'] ic");
+        await Pick(".k-window", "Drawing");
+        await ClickIn(".k-window", "Daniel Morgan", "Add App");
         page.WaitForAssertion(() => Assert.Contains("User: Daniel Morgan Added", page.Markup));
-        ClickIn(".k-window", "Priya Patel", "Delete App");
+        await ClickIn(".k-window", "Priya Patel", "Delete App");
 
         page.WaitForAssertion(() =>
         {
@@ -95,22 +104,18 @@ public class PermissionsTests(ApiServerFactory server) : PageTest(server)
     }
 
     [Fact]
-    public void A_grant_shows_in_the_employees_drawer_at_the_next_sign_in()
+    public async Task A_grant_shows_in_the_employees_drawer_at_the_next_sign_in()
     {
         SignIn("DanielMorgan@company.example", "Daniel Morgan");
         Open();
-        Pick("", "Daniel");
-        Click("div[title='Add Apps'] ic");
-        ClickIn(".k-window", "Field Budgets", "Add App");
+        await Pick("", "Daniel");
+        await Click("div[title='Add Apps'] ic");
+        await ClickIn(".k-window", "Field Budgets", "Add App");
         page.WaitForAssertion(() => Assert.Contains(Apps(), a => a.Contains("Field Budgets")));
 
         var layout = Render<MainLayout>();
-        layout.WaitForAssertion(() => layout.Find(".app-bar button").Click());
-        layout.WaitForAssertion(() =>
-        {
-            var items = layout.FindAll(".k-drawer-item");
-            if (!items.Any(i => i.TextContent.Contains("Field Budgets"))) items.First(i => i.TextContent.Trim() == "Field").Click();
-            Assert.Contains(layout.FindAll(".k-drawer-item"), i => i.TextContent.Contains("Field Budgets"));
-        });
+        await Fire(layout, () => layout.Find(".app-bar button"), e => e.ClickAsync(new()));
+        await Fire(layout, () => layout.FindAll(".k-drawer-item").First(i => i.TextContent.Trim() == "Field"), e => e.ClickAsync(new()));
+        layout.WaitForAssertion(() => Assert.Contains(layout.FindAll(".k-drawer-item"), i => i.TextContent.Contains("Field Budgets")));
     }
 }

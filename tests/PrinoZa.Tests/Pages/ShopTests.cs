@@ -18,17 +18,25 @@ public class ShopTests(ApiServerFactory server) : PageTest(server)
     {
         var page = Open("P24001-001");
 
-        page.WaitForAssertion(() => Assert.Equal(2, page.FindAll("img").Count), TimeSpan.FromSeconds(10));
-        var docs = page.FindAll("a[style='width: 350px']");
-        Assert.Equal(["Bill of Lading.pdf", "Packing Slip P24001-001.pdf"], docs.Select(a => a.TextContent));
-        Assert.All(page.FindAll("img"), i => Assert.StartsWith("data:image/jpeg;base64,", i.GetAttribute("src")));
+        // Photos and documents load separately: read them once both are in.
+        List<string> links = null;
+        string doc = null, photo = null;
+        page.WaitForAssertion(() =>
+        {
+            Assert.Equal(2, page.FindAll("img").Count);
+            var found = page.FindAll("a[style='width: 350px']");
+            Assert.Equal(["Bill of Lading.pdf", "Packing Slip P24001-001.pdf"], found.Select(a => a.TextContent));
+            Assert.All(page.FindAll("img"), i => Assert.StartsWith("data:image/jpeg;base64,", i.GetAttribute("src")));
+            doc = found[0].GetAttribute("href");
+            links = page.FindAll("a[target=_blank]").Select(a => a.GetAttribute("href")).ToList();
+            Assert.Equal(6, links.Count);
+            photo = page.FindAll(".g-image a")[1].GetAttribute("href");
+        }, TimeSpan.FromSeconds(10));
         var http = Server.CreateClient();
-        var links = page.FindAll("a[target=_blank]").Select(a => a.GetAttribute("href")).ToList();
-        Assert.Equal(6, links.Count);
         foreach (var link in links)
             (await http.GetAsync(link)).EnsureSuccessStatusCode();
-        Assert.Equal("application/pdf", (await http.GetAsync(docs[0].GetAttribute("href"))).Content.Headers.ContentType?.MediaType);
-        Assert.Equal("image/jpeg", (await http.GetAsync(page.FindAll(".g-image a")[1].GetAttribute("href"))).Content.Headers.ContentType?.MediaType);
+        Assert.Equal("application/pdf", (await http.GetAsync(doc)).Content.Headers.ContentType?.MediaType);
+        Assert.Equal("image/jpeg", (await http.GetAsync(photo)).Content.Headers.ContentType?.MediaType);
     }
 
     [Fact]
@@ -41,8 +49,8 @@ public class ShopTests(ApiServerFactory server) : PageTest(server)
             Assert.Contains("No Photos", page.Markup);
             Assert.Contains("No Documents", page.Markup);
             Assert.Contains("Gasket kit", page.Markup);
+            Assert.Empty(page.FindAll("a"));
         }, TimeSpan.FromSeconds(10));
-        Assert.Empty(page.FindAll("a"));
     }
 
     [Fact]
@@ -50,14 +58,18 @@ public class ShopTests(ApiServerFactory server) : PageTest(server)
     {
         var page = Open("P24001-001");
 
-        page.WaitForAssertion(() => Assert.Contains("Receiving Information", page.Markup), TimeSpan.FromSeconds(10));
-        var tables = page.FindAll("table.g-shipping-grid");
-        Assert.Equal(3, tables.Count);
-        Assert.Equal(["4", "4", "0"], tables[0].QuerySelectorAll("tr")[1].QuerySelectorAll("td").Select(c => c.TextContent));
-        Assert.Equal(["6", "2", "4"], tables[1].QuerySelectorAll("tr")[1].QuerySelectorAll("td").Select(c => c.TextContent));
-        Assert.Contains("Ship Area: Unit 2", page.Markup);
-        Assert.Contains("B-24001-12", page.Markup);
-        var logs = tables[2].QuerySelectorAll("tr").Skip(1).Select(r => r.QuerySelectorAll("td")[1].TextContent + " " + r.QuerySelectorAll("td")[2].TextContent);
-        Assert.Equal(["Daniel Morgan Received", "Sarah Chen Unreceived"], logs);
+        // Each item loads its own lines and logs: wait until every table is in.
+        page.WaitForAssertion(() =>
+        {
+            Assert.Contains("Receiving Information", page.Markup);
+            var tables = page.FindAll("table.g-shipping-grid");
+            Assert.Equal(3, tables.Count);
+            Assert.Equal(["4", "4", "0"], tables[0].QuerySelectorAll("tr")[1].QuerySelectorAll("td").Select(c => c.TextContent));
+            Assert.Equal(["6", "2", "4"], tables[1].QuerySelectorAll("tr")[1].QuerySelectorAll("td").Select(c => c.TextContent));
+            Assert.Contains("Ship Area: Unit 2", page.Markup);
+            Assert.Contains("B-24001-12", page.Markup);
+            var logs = tables[2].QuerySelectorAll("tr").Skip(1).Select(r => r.QuerySelectorAll("td")[1].TextContent + " " + r.QuerySelectorAll("td")[2].TextContent);
+            Assert.Equal(["Daniel Morgan Received", "Sarah Chen Unreceived"], logs);
+        }, TimeSpan.FromSeconds(10));
     }
 }
