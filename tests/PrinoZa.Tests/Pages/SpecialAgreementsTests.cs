@@ -1,5 +1,6 @@
 using AngleSharp.Dom;
 using Bunit;
+using Microsoft.AspNetCore.Components;
 using PrinoZa.Client.Pages.Field;
 using PrinoZa.Shared.Models.SpecialAgreements;
 using PrinoZa.Tests.Support;
@@ -21,31 +22,34 @@ public class SpecialAgreementsTests(ApiServerFactory server) : PageTest(server)
 
     static string[] Rows(IRenderedComponent<TelerikRootComponent> page) => page.FindAll("tbody tr").Select(r => r.TextContent).ToArray();
 
-    static void Click(IRenderedComponent<TelerikRootComponent> page, string selector, string text) =>
-        page.FindAll(selector).First(e => e.TextContent.Trim() == text).Click();
+    // Events are awaited: their handlers, server calls included, finish before the test reads on.
+    static Task Click(IRenderedComponent<TelerikRootComponent> page, string selector, string text) =>
+        page.FindAll(selector).First(e => e.TextContent.Trim() == text).ClickAsync(new());
+
+    static ChangeEventArgs Value(object value) => new() { Value = value };
 
     // Types into the auto-complete and commits, as a pick from its list does.
-    static void Choose(IRenderedComponent<TelerikRootComponent> page, string id, string text)
+    static async Task Choose(IRenderedComponent<TelerikRootComponent> page, string id, string text)
     {
-        page.Find($".k-window #{id}").Input(text);
-        page.Find($".k-window #{id}").Change(text);
-        page.Find($".k-window #{id}").Blur();
+        await page.Find($".k-window #{id}").InputAsync(Value(text));
+        await page.Find($".k-window #{id}").ChangeAsync(Value(text));
+        await page.Find($".k-window #{id}").BlurAsync(new());
     }
 
     static string[] Types(IRenderedComponent<TelerikRootComponent> page) =>
         page.FindAll(".k-window select option").Select(o => o.TextContent).Where(t => t != "").ToArray();
 
-    IRenderedComponent<TelerikRootComponent> OpenAdd()
+    async Task<IRenderedComponent<TelerikRootComponent>> OpenAdd()
     {
         var page = Open();
-        Click(page, ".k-toolbar button", "Add Special Agreement");
-        page.WaitForElement(".k-window #ApplicantId");
+        await Click(page, ".k-toolbar button", "Add Special Agreement");
+        page.WaitForElement(".k-window #ApplicantId", Wait);
         Assert.Empty(page.FindAll(".k-grid-edit-popup"));
         return page;
     }
 
     [Fact]
-    public void Browse_sorts_by_name_pages_by_15_shows_type_descriptions_and_filters_by_menu()
+    public async Task Browse_sorts_by_name_pages_by_15_shows_type_descriptions_and_filters_by_menu()
     {
         var page = Open();
 
@@ -54,25 +58,26 @@ public class SpecialAgreementsTests(ApiServerFactory server) : PageTest(server)
         Assert.Contains("Alvarez", rows[0]);
         Assert.Contains("Direct Appointment", page.Markup);
         Assert.Contains("Key Employee", page.Markup);
-        page.Find(".k-pager button:last-child").Click();
-        page.WaitForAssertion(() => Assert.Contains("Page 2 of 2", page.Markup));
+        await page.Find(".k-pager button:last-child").ClickAsync(new());
+        page.WaitForAssertion(() => Assert.Contains("Page 2 of 2", page.Markup), Wait);
         Assert.All(Rows(page), r => Assert.Contains("Walsh", r));
 
-        page.Find("th:nth-child(6) .k-grid-filter").Click();
-        page.FindAll(".k-filter-menu li").First(li => li.TextContent == "Traveler").QuerySelector("input")!.Change(true);
-        Click(page, ".k-filter-menu button", "Filter");
-        page.WaitForAssertion(() => Assert.All(Rows(page), r => Assert.Contains("Traveler", r)));
+        await page.Find("th:nth-child(6) .k-grid-filter").ClickAsync(new());
+        page.WaitForElement(".k-filter-menu li", Wait);
+        await page.FindAll(".k-filter-menu li").First(li => li.TextContent == "Traveler").QuerySelector("input")!.ChangeAsync(Value(true));
+        await Click(page, ".k-filter-menu button", "Filter");
+        page.WaitForAssertion(() => Assert.All(Rows(page), r => Assert.Contains("Traveler", r)), Wait);
     }
 
     [Fact]
-    public void Active_filter_switch_and_Filter_button_show_the_inactive_agreements_instead_of_the_active_ones()
+    public async Task Active_filter_switch_and_Filter_button_show_the_inactive_agreements_instead_of_the_active_ones()
     {
         var page = Open();
         Assert.All(page.FindAll("tbody #IsActive"), s => Assert.Equal("Active", s.TextContent));
 
-        page.Find("th:nth-child(7) .k-grid-filter").Click();
-        page.WaitForElement("#IsActiveFilter", Wait).Click();
-        Click(page, ".k-filter-menu button", "Filter");
+        await page.Find("th:nth-child(7) .k-grid-filter").ClickAsync(new());
+        await page.WaitForElement("#IsActiveFilter", Wait).ClickAsync(new());
+        await Click(page, ".k-filter-menu button", "Filter");
 
         page.WaitForAssertion(() => Assert.Empty(page.FindAll(".k-filter-menu")), Wait);
         Assert.Equal(2, Rows(page).Length);
@@ -84,32 +89,32 @@ public class SpecialAgreementsTests(ApiServerFactory server) : PageTest(server)
     [InlineData("Ann Lee - 1042 (TX)", "24001 - Refinery Turnaround", "Direct Appointment|Advancement")]
     [InlineData("Carlos M Ruiz - 1050 (LA)", "24002 - Tank Farm Piping", "Advancement")]
     [InlineData("Jane Q Doe - New (OK)", "24003 - Boiler Upgrade", "Advancement")]
-    public void Choosing_an_applicant_narrows_jobs_to_the_state_and_offers_Direct_Appointment_only_to_key_employees(string applicant, string job, string types)
+    public async Task Choosing_an_applicant_narrows_jobs_to_the_state_and_offers_Direct_Appointment_only_to_key_employees(string applicant, string job, string types)
     {
-        var page = OpenAdd();
+        var page = await OpenAdd();
 
-        Choose(page, "ApplicantId", applicant);
+        await Choose(page, "ApplicantId", applicant);
         page.WaitForAssertion(() => Assert.Equal(types.Split('|'), Types(page)), Wait);
-        page.Find(".k-window #JobNumber").Input("240");
+        await page.Find(".k-window #JobNumber").InputAsync(Value("240"));
         page.WaitForAssertion(() => Assert.Equal(new[] { job }, page.FindAll(".k-window .k-list-item").Select(li => li.TextContent)), Wait);
     }
 
     [Fact]
-    public void Create_stores_an_active_agreement_with_its_locals_and_shows_it_in_the_grid()
+    public async Task Create_stores_an_active_agreement_with_its_locals_and_shows_it_in_the_grid()
     {
-        var page = OpenAdd();
+        var page = await OpenAdd();
 
-        Choose(page, "ApplicantId", "Maria T Alvarez - 1061 (TX)");
+        await Choose(page, "ApplicantId", "Maria T Alvarez - 1061 (TX)");
         page.WaitForAssertion(() => Assert.NotEmpty(Types(page)), Wait);
-        Choose(page, "JobNumber", "24001 - Refinery Turnaround");
+        await Choose(page, "JobNumber", "24001 - Refinery Turnaround");
         page.WaitForAssertion(() => Assert.Equal("24001 - Refinery Turnaround", page.Find(".k-window #JobNumber").GetAttribute("value")), Wait);
-        page.Find(".k-window select").Change(page.FindAll(".k-window select option").First(o => o.TextContent == "Advancement").GetAttribute("value"));
-        page.Find(".k-window #HasPayRateLocal").Click();
-        page.WaitForElement(".k-window #PayRateLocalNumber", Wait).Input("77");
-        page.Find(".k-window #PerDiem").Click();
-        page.WaitForElement(".k-window #PerDiemAmount", Wait).Change("42");
-        page.Find(".k-window #Notes").Change("Created by the test");
-        Click(page, ".k-window button", "Create");
+        await page.Find(".k-window select").ChangeAsync(Value(page.FindAll(".k-window select option").First(o => o.TextContent == "Advancement").GetAttribute("value")!));
+        await page.Find(".k-window #HasPayRateLocal").ClickAsync(new());
+        await page.WaitForElement(".k-window #PayRateLocalNumber", Wait).InputAsync(Value("77"));
+        await page.Find(".k-window #PerDiem").ClickAsync(new());
+        await page.WaitForElement(".k-window #PerDiemAmount", Wait).ChangeAsync(Value("42"));
+        await page.Find(".k-window #Notes").ChangeAsync(Value("Created by the test"));
+        await Click(page, ".k-window button", "Create");
 
         page.WaitForAssertion(() => Assert.Empty(page.FindAll(".k-window")), Wait);
         Assert.Contains(Rows(page), r => r.Contains("Created by the test") && r.Contains("Advancement") && r.Contains("Pay Rate Local #: 77"));
@@ -118,39 +123,39 @@ public class SpecialAgreementsTests(ApiServerFactory server) : PageTest(server)
     }
 
     [Fact]
-    public void Create_with_required_fields_empty_lists_the_messages_and_sends_nothing_and_Cancel_resets_the_form()
+    public async Task Create_with_required_fields_empty_lists_the_messages_and_sends_nothing_and_Cancel_resets_the_form()
     {
-        var page = OpenAdd();
+        var page = await OpenAdd();
         var count = Server.Store.SpecialAgreements.Count;
 
-        Click(page, ".k-window button", "Create");
+        await Click(page, ".k-window button", "Create");
         Assert.Equal(new[] { "Applicant is required.", "Job is required.", "Type is required.", "Notes are required" },
             page.FindAll(".k-validation-summary li").Select(li => li.TextContent));
         Assert.Equal(count, Server.Store.SpecialAgreements.Count);
 
-        Choose(page, "ApplicantId", "Ann Lee - 1042 (TX)");
+        await Choose(page, "ApplicantId", "Ann Lee - 1042 (TX)");
         page.WaitForAssertion(() => Assert.NotEmpty(Types(page)), Wait);
-        Click(page, ".k-window button", "Cancel");
+        await Click(page, ".k-window button", "Cancel");
         Assert.Empty(page.FindAll(".k-window"));
-        Click(page, ".k-toolbar button", "Add Special Agreement");
-        Assert.Empty(page.Find(".k-window #ApplicantId").GetAttribute("value") ?? "");
+        await Click(page, ".k-toolbar button", "Add Special Agreement");
+        Assert.Empty(page.WaitForElement(".k-window #ApplicantId", Wait).GetAttribute("value") ?? "");
         Assert.Empty(page.FindAll(".k-validation-summary"));
     }
 
     [Fact]
-    public void Edit_saves_benefits_locals_dates_and_notes_and_the_grid_shows_them_after_reload()
+    public async Task Edit_saves_benefits_locals_dates_and_notes_and_the_grid_shows_them_after_reload()
     {
         var page = Open();
         var id = Server.Store.SpecialAgreements.Where(a => a.IsActive).OrderBy(a => a.ApplicantLastName).ThenBy(a => a.ApplicantFirstName).First().Id;
 
-        page.Find("tbody tr:first-child .k-grid-edit-command").Click();
+        await page.Find("tbody tr:first-child .k-grid-edit-command").ClickAsync(new());
         IElement Popup(string selector) => page.WaitForElement(".k-grid-edit-popup " + selector, Wait);
-        Popup("#MileagePaid").Click();
-        Popup("#PerDiemAmount").Change("99");
-        Popup("#UnionLocal").Input("999");
-        page.FindAll(".k-grid-edit-popup input[type=date]")[1].Change("2027-06-30");
-        Popup("textarea").Input("Edited by the test");
-        Popup(".k-grid-save-command").Click();
+        await Popup("#MileagePaid").ClickAsync(new());
+        await Popup("#PerDiemAmount").ChangeAsync(Value("99"));
+        await Popup("#UnionLocal").InputAsync(Value("999"));
+        await page.FindAll(".k-grid-edit-popup input[type=date]")[1].ChangeAsync(Value("2027-06-30"));
+        await Popup("textarea").InputAsync(Value("Edited by the test"));
+        await Popup(".k-grid-save-command").ClickAsync(new());
 
         page.WaitForAssertion(() => Assert.Contains("Edited by the test", Rows(page)[0]), Wait);
         Assert.Contains("Pay Rate Local #: 999", Rows(page)[0]);
