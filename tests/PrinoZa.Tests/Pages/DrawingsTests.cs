@@ -21,16 +21,10 @@ public class DrawingsTests(ApiServerFactory server) : PageTest(server)
     }
 
     // Waits for the element, then finds it again and raises the event on the renderer's dispatcher, so no render slips in between.
-    private async Task Fire(Func<IElement> find, Func<IElement, Task> raise)
-    {
-        page.WaitForAssertion(() => find());
-        await page.InvokeAsync(() => raise(find()));
-    }
-
     private async Task PickJob(string text)
     {
-        await Fire(() => page.Find(".k-combobox input"), e => e.InputAsync(new() { Value = text }));
-        await Fire(() => page.Find("li.k-list-item"), e => e.MouseDownAsync(new()));
+        await Fire(page, () => page.Find(".k-combobox input"), e => e.InputAsync(new() { Value = text }));
+        await Fire(page, () => page.Find("li.k-list-item"), e => e.MouseDownAsync(new()));
     }
 
     // The DWNo of each drawing in the grid.
@@ -44,10 +38,10 @@ public class DrawingsTests(ApiServerFactory server) : PageTest(server)
         page.WaitForAssertion(() => Assert.Equal(["24001-P-101", "24001-P-102", "24001-P-201", "24001-S-301", "24001-P-103"], Drawings()));
         Assert.Equal("24001", LocalStorage.GetItemAsString("selectedJob"));
 
-        await Fire(() => page.Find(".k-grid-search"), e => e.InputAsync(new() { Value = "Valve" }));
+        await Fire(page, () => page.Find(".k-grid-search"), e => e.InputAsync(new() { Value = "Valve" }));
         page.WaitForAssertion(() => Assert.Equal(["24001-P-201"], Drawings()));
 
-        await Fire(() => page.Find(".k-clear-value"), e => e.ClickAsync(new()));
+        await Fire(page, () => page.Find(".k-clear-value"), e => e.ClickAsync(new()));
         page.WaitForAssertion(() => Assert.Empty(Drawings()));
     }
 
@@ -67,7 +61,7 @@ public class DrawingsTests(ApiServerFactory server) : PageTest(server)
         await Status("All");
         page.WaitForAssertion(() => Assert.Equal(5, Drawings().Length));
 
-        Task Status(string text) => Fire(() => page.FindAll(".k-radio-list-item label").First(l => l.TextContent == text).QuerySelector("input"), e => e.ChangeAsync(new() { Value = true }));
+        Task Status(string text) => Fire(page, () => page.FindAll(".k-radio-list-item label").First(l => l.TextContent == text).QuerySelector("input"), e => e.ChangeAsync(new() { Value = true }));
     }
 
     [Theory]

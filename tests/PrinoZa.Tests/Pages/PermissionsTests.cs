@@ -17,12 +17,6 @@ public class PermissionsTests(ApiServerFactory server) : PageTest(server)
     private void Open() => page = Render<TelerikRootComponent>(p => p.AddChildContent<ApplicationPermissions>().AddChildContent<MatToastContainer>());
 
     // Waits for the element, then finds it again and raises the event on the renderer's dispatcher, so no render slips in between.
-    private static async Task Fire<T>(IRenderedComponent<T> on, Func<IElement> find, Func<IElement, Task> raise) where T : IComponent
-    {
-        on.WaitForAssertion(() => find());
-        await on.InvokeAsync(() => raise(find()));
-    }
-
     private async Task Pick(string scope, string text)
     {
         await Fire(page, () => page.Find(scope + " .k-combobox input"), e => e.InputAsync(new() { Value = text }));

@@ -44,6 +44,15 @@ public abstract class PageTest : BunitContext, IClassFixture<ApiServerFactory>
     /// <summary>
     /// Signs in as a seeded employee, with the claims the sign-in stand-in issues.
     /// </summary>
+    /// <summary>
+    /// Waits for the element, then raises the event on the renderer's thread on a fresh copy of it.
+    /// </summary>
+    protected static async Task Fire<T>(IRenderedComponent<T> on, Func<AngleSharp.Dom.IElement> find, Func<AngleSharp.Dom.IElement, Task> raise) where T : Microsoft.AspNetCore.Components.IComponent
+    {
+        on.WaitForAssertion(() => find());
+        await on.InvokeAsync(() => raise(find()));
+    }
+
     protected BunitAuthorizationContext SignIn(string email, string name)
     {
         var auth = AddAuthorization();
