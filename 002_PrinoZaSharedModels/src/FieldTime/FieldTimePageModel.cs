@@ -213,6 +213,7 @@ namespace PrinoZa.Shared.Models.FieldTime
               EmployeeID = emp.EmployeeID,
               FullName = emp.FullName,
               Guid = Guid.NewGuid(),
+              HoursWorkedAllJobs = emp.HoursWorkedAllJobs,
               IDTime = 0,
               JobNumber = FilterValueJobId,
               MI = currEmp.MI,

@@ -87,7 +87,7 @@ public class FieldTimeTests(ApiServerFactory server) : PageTest(server)
     }
 
     [Fact]
-    public async Task Enter_time_for_the_crew_saves_each_card_and_asks_before_straight_time_over_8()
+    public async Task Enter_time_for_the_crew_saves_each_card_asks_before_straight_time_over_8_and_refuses_a_day_over_16_hours()
     {
         var page = await OpenJob();
         await page.InvokeAsync(() => Button(page, "Enter Time").Click());
@@ -105,6 +105,11 @@ public class FieldTimeTests(ApiServerFactory server) : PageTest(server)
         await page.InvokeAsync(() => page.Find("#Straight1002 input").Change("2"));
         await page.InvokeAsync(() => Blur(page, "Straight1002"));
         Assert.Contains(Today(1002), t => t.JobNumber == 24001 && t.STRAIGHTTIME == 2);
+        // Sarah's 8 hours on job 24003 count too: 8 + 2 + 7 is past 16, so the overtime is refused.
+        await page.InvokeAsync(() => page.Find("#Over1002 input").Change("7"));
+        await page.InvokeAsync(() => Blur(page, "Over1002"));
+        page.WaitForAssertion(() => Assert.Contains("Employee has already worked 16 hours today.", page.Markup), Wait);
+        Assert.DoesNotContain(Today(1002), t => t.OVERTIME == 7);
 
         await page.InvokeAsync(() => page.Find(".k-window-action").ClickAsync(new()));
         page.WaitForAssertion(() => Assert.Empty(page.FindAll(".k-window")), Wait);

@@ -76,7 +76,7 @@ public class FieldTimePageModelTests
         {
             WindowMode = WindowModes.EnterTime, FilterValueJobId = 12, FilterValueShift = Shifts.Night, DateFilterValue = Day.AddHours(9),
             AllEmployees = { new() { EmployeeID = 1, DefaultTrade = "EL", MI = "Q" } },
-            FilteredEmployees = { new() { EmployeeID = 1, FullName = "A" }, new() { EmployeeID = 3, Layoff = true } },
+            FilteredEmployees = { new() { EmployeeID = 1, FullName = "A", HoursWorkedAllJobs = 7 }, new() { EmployeeID = 3, Layoff = true } },
             JobAssignments = { new() { EmployeeID = 1, JobNumber = 7, CostCode = 1.5f }, new() { EmployeeID = 1, JobNumber = 12, CostCode = 2.5f } },
             ChangeOrders = { new() { JobNumber = 7, ChangeOrder = "CO-X" } },
         };
@@ -86,7 +86,7 @@ public class FieldTimePageModelTests
         page.ReloadTimeRecordsEmployee();
 
         var r = Assert.Single(page.TimeRecordsEmployee);
-        Assert.True(r.IsNew && !r.Adjustment && r.IDTime == 0 && r.Guid != Guid.Empty);
+        Assert.True(r.IsNew && !r.Adjustment && r.IDTime == 0 && r.Guid != Guid.Empty && r.HoursWorkedAllJobs == 7);
         Assert.Equal((1, "A", 12, Day, Shifts.Night, 2.5f, "EL", "EL", "Q", expectedCo),
             (r.EmployeeID, r.FullName, r.JobNumber, r.DateWorked, r.ShiftWorked, r.CostCode, r.DefaultTrade, r.TimeRecordTrade, r.MI, r.ChangeOrder));
     }

@@ -55,7 +55,6 @@ public class FieldTimeManageJobInfo : ComponentBase
 
     TelerikGrid<JobAssignment> jobGrid { get; set; } = new();
 
-    private IList<Job_Model> listJobs { get; set; } = new List<Job_Model>();
     private List<Trades> ddTrade { get; set; } = new();
     private IList<JobAssignment> jobsEmployee
     {
@@ -202,7 +201,7 @@ public class FieldTimeManageJobInfo : ComponentBase
 
                             sMessage = string.Format(
                                 Resources.EmailTradeChanged,
-                                listJobs.FirstOrDefault(x => x.JobNumber == pageModel.FilterValueJobId)?.JobHeader,
+                                pageModel.AllJobs.FirstOrDefault(x => x.JobNumber == pageModel.FilterValueJobId)?.JobHeader,
                                 LISTEMPcontext.FullName,
                                 oldJobAssignment.TSTrade,
                                 newJobAssignment.TSTrade,
