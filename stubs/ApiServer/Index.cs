@@ -9,10 +9,10 @@ public static class IndexEndpoints
     {
         var g = app.MapGroup("/api/Index");
         g.MapGet("/GetFavorites/{emp:int}", (int emp, Store s) => { lock (s.Lock) return s.Favorites.Where(f => f.Number == emp).ToList(); });
-        // The home page sends the employee number in ID, and reads the first 7 characters of every stored link.
+        // The home page sends the employee number in ID.
         g.MapPost("/AddFavorite", (Favorites f, Store s) =>
         {
-            if (f?.Link == null || f.Link.Length < 7) return false;
+            if (f?.Link == null) return false;
             lock (s.Lock)
                 s.Favorites.Add(new Favorites { ID = s.Favorites.Select(x => x.ID).DefaultIfEmpty().Max() + 1, Number = f.ID, Link = f.Link, LinkTitle = f.LinkTitle });
             return true;

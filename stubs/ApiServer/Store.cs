@@ -133,7 +133,7 @@ public class Store
             DOUBLETIME = t.DOUBLETIME, DOUBLETIME_Validated = t.DoubletimeValidated, Notes = t.Notes, TimeRecordTrade = t.TimeRecordTrade ?? a?.TSTrade, ChangeOrder = t.ChangeOrder,
             Locked = t.Locked, Adjustment = t.Adjustment, DefaultTrade = a?.TSTrade, TSPERDIEM = a?.TSPerDiem, PerDiem = t.PerDiem, PerDiemBool = t.PerDiemBool, Layoff = e.Layoff,
             EMPEMAIL = e.EmpEmail, EmployeePhone = e.EmpMobilePhone,
-            DoesQualifyForTimeEntry = PrinoZa.Shared.Models.FieldTime.Helpers.PayPeriodHelpers.DateWorkedQualifiesForTimeEntry(DateTime.Now, t.DateWorked),
+            DoesQualifyForTimeEntry = PrinoZa.Shared.Models.FieldTime.Helpers.PayPeriodHelpers.DateWorkedQualifiesForTimeEntry(DateTime.Now, t.DateWorked, t.Adjustment),
             HoursWorkedAllJobs = TimeRecords.Where(x => x.EmployeeID == t.EmployeeID && x.DateWorked.Date == t.DateWorked.Date).Sum(x => x.Total)
         };
     }

@@ -14,6 +14,11 @@ namespace Dapper.Contrib.Extensions
     }
 
     [AttributeUsage(AttributeTargets.Property)]
+    public class ExplicitKeyAttribute : Attribute
+    {
+    }
+
+    [AttributeUsage(AttributeTargets.Property)]
     public class WriteAttribute(bool write) : Attribute
     {
         public bool Write { get; } = write;

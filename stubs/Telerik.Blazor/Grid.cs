@@ -51,6 +51,7 @@ namespace Telerik.Blazor.Components
         [Parameter] public EventCallback<GridCommandEventArgs> OnCreate { get; set; }
         [Parameter] public EventCallback<GridCommandEventArgs> OnUpdate { get; set; }
         [Parameter] public EventCallback<GridCommandEventArgs> OnAdd { get; set; }
+        [Parameter] public EventCallback<GridCommandEventArgs> OnEdit { get; set; }
         [Parameter] public Action<GridRowRenderEventArgs> OnRowRender { get; set; }
         [Parameter] public RenderFragment GridColumns { get; set; }
         [Parameter] public RenderFragment GridToolBar { get; set; }
@@ -105,6 +106,7 @@ namespace Telerik.Blazor.Components
                     if (!addArgs.IsCancelled) { inserting = true; original = default; edit = added; }
                     break;
                 case "Edit":
+                    await OnEdit.InvokeAsync(new GridCommandEventArgs { Item = item });
                     inserting = false; original = (TItem)item; edit = Util.Copy(original); cellColumn = null;
                     break;
                 case "Save":

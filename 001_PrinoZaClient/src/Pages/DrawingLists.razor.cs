@@ -604,10 +604,11 @@ namespace PrinoZa.Client.Pages
 
         /// <summary>
         /// This replaces both lists for the current job. It does not reapply the status filter, so
-        /// listDW always ends up as the whole job list.
+        /// listDW always ends up as the whole job list, and the radio group goes back to "All".
         /// </summary>
         private async Task FilterRequests()
         {
+            selectStatus = 4;
             // With no job selected, both lists are reset to one shared empty list, and a render is
             // requested at once so the old drawings disappear.
             if (selectedJob == null)

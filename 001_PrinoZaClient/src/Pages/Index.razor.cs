@@ -140,14 +140,12 @@ namespace PrinoZa.Client.Pages
                         weeksHoursTotal += hour.DOUBLETIME;
                         weeksHoursTotal += hour.VACATIONTIME;
                     }
-                    // This must run after meEmpNumber is set, because the PTO request uses it.
-                    // meEmHireDate is assigned only after this call, so the end date in
-                    // BenefitNote is built from the property's earlier value, not from the hire
-                    // date.
-                    await CalcBenefitTime();
-
                     // A null hire date falls back to the current time.
                     meEmHireDate = dbUser.EMHireDate ?? System.DateTime.Now;
+                    // This must run after meEmpNumber and meEmHireDate are set, because the PTO
+                    // request uses the number and the end date in BenefitNote the hire date.
+                    await CalcBenefitTime();
+
                     var favSites = await Http.GetJsonAsync<List<Favorites>>("api/Index/GetFavorites/" + dbUser.EmpNumber);
                     Favorites = favSites;
                     string firstHTTPcharacters;
@@ -156,7 +154,7 @@ namespace PrinoZa.Client.Pages
                     {
                         firstHTTPcharacters = "";
                         parseFavTest = fav.Link;
-                        for (int i = 0; i < 7; i++)
+                        for (int i = 0; i < 7 && i < parseFavTest.Length; i++)
                         {
                             firstHTTPcharacters += parseFavTest[i];
                         }
@@ -313,8 +311,7 @@ namespace PrinoZa.Client.Pages
             DateTime calcDate = inDate;
             // DayOfWeek is cast to an int, so Sunday is 0 and Saturday is 6. The cases map Tuesday
             // (2) to itself and the other days back to the most recent Tuesday: Wednesday (3) goes
-            // back 1 day and Monday (1) goes back 6. Sunday (0) matches no case and is returned
-            // unchanged. The case for 7 can never match.
+            // back 1 day, Sunday (0) goes back 5 and Monday (1) goes back 6.
             switch (Convert.ToInt32(inDate.DayOfWeek))
             {
                 case 3:
@@ -329,7 +326,7 @@ namespace PrinoZa.Client.Pages
                 case 6:
                     calcDate = inDate.AddDays(-4);
                     break;
-                case 7:
+                case 0:
                     calcDate = inDate.AddDays(-5);
                     break;
                 case 1:

@@ -42,7 +42,7 @@ namespace PrinoZa.Client.Pages
         public string styled1;
         private TelerikListView<IncidentEvidence> evList;
         private FileSelectFileInfo file;
-        private bool isOthersInvolvedCardValid;
+        private bool isOthersInvolvedCardValid = true;
         private bool isLoadingData;
 
         public PrinoZa.Shared.Models.SafetyIncidentReport? sir { get; set; }
@@ -447,10 +447,10 @@ namespace PrinoZa.Client.Pages
             {
                 builder.OpenElement(406, "div");
                 builder.AddAttribute(407, "style", "width:80vw; height:80vh");
-                // The viewer is chosen by looking for "pdf" in the data URL, which matches the
-                // "application/pdf" MIME prefix written when the file was read. Anything else is
+                // The viewer is chosen by the data URL's "application/pdf" MIME prefix written when
+                // the file was read, not by "pdf" anywhere in the base64 data. Anything else is
                 // shown as an image.
-                if (thisEvidence.EvidenceImageString.Contains("pdf", StringComparison.InvariantCultureIgnoreCase))
+                if (thisEvidence.EvidenceImageString.StartsWith("data:application/pdf", StringComparison.InvariantCultureIgnoreCase))
                 {
                     builder.OpenComponent<TelerikPdfViewer>(408);
                     // The PDF viewer is given the decoded bytes. The img tag below uses the data
@@ -1108,6 +1108,7 @@ namespace PrinoZa.Client.Pages
                 // mimeType is always one of the two values set just above, so the result is always
                 // a data URL, for example "data:application/pdf;base64,...".
                 tempImage = string.IsNullOrWhiteSpace(mimeType) ? string.Empty : $"data:{mimeType};base64,{base64}";
+                StateHasChanged();
             }
         }
         private async void SaveEvidenceFiles()
@@ -1332,10 +1333,18 @@ namespace PrinoZa.Client.Pages
                 else
                 {
                     toast.Add("Failure saving report. Make sure all dates are current.", MatToastType.Danger);
+                    StateHasChanged();
                 }
 
             }
-            catch (Exception e) { throw e; }
+            // HttpSafe has already e-mailed the error; this async void method has no caller to
+            // rethrow to, so the failure is shown here.
+            catch (Exception)
+            {
+                isLoadingData = false;
+                toast.Add("Failure saving report. Make sure all dates are current.", MatToastType.Danger);
+                StateHasChanged();
+            }
 
         }
         public async void DeleteReport()
@@ -1352,10 +1361,12 @@ namespace PrinoZa.Client.Pages
             {
                 result = await Http.PostAsJsonAsync<SafetyIncidentReport>("/api/SafetyIncidents/DeleteIncident/", thisReport);
             }
+            // HttpSafe has already e-mailed the error; result stays null, so the failure toast
+            // below shows instead of the exception leaving this async void method.
+            catch (Exception) { }
             finally
             {
-                // This runs even when the post throws, so the loading panel is always cleared. An
-                // exception still leaves the method after this block.
+                // This runs even when the post throws, so the loading panel is always cleared.
                 isLoadingData = false;
                 StateHasChanged();
             }

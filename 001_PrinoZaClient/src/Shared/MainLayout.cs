@@ -92,7 +92,7 @@ namespace PrinoZa.Client.Shared
         /// <summary>
         /// The loading and error nodes are assigned only to di and never cached. So a failed load
         /// leaves the previously cached menu untouched. The rethrow lets the caller see the
-        /// failure.
+        /// failure; the authentication-state handler catches it.
         /// </summary>
         private async Task LoadAuthenticMenu(ClaimsPrincipal user)
         {
@@ -122,7 +122,13 @@ namespace PrinoZa.Client.Shared
             var user = (await task).User;
             if (user.Identity.IsAuthenticated)
             {
-                await LoadAuthenticMenu(user);
+                // A failed load already shows the error node; this async void handler has no
+                // caller to rethrow to.
+                try
+                {
+                    await LoadAuthenticMenu(user);
+                }
+                catch (Exception) { }
             }
             else
             {

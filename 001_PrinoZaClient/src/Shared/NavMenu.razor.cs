@@ -26,7 +26,8 @@ namespace PrinoZa.Client.Shared
             System.Console.WriteLine(name + " in NavMenu");
             var categories = await Http.GetJsonAsync<List<AppCategories>>("/api/Login/GetUserAppCategories/" + name);
             items.Clear();
-            foreach (var cat in categories)
+            // GetJsonAsync answers null for a failed request; the menu is then left empty.
+            foreach (var cat in categories ?? new List<AppCategories>())
             {
                 var allItem = new List<DrawerItem>();
                 foreach (var item in cat.ItemList)

@@ -83,9 +83,9 @@ namespace PrinoZa.Client.Utils
                                            T id,
                                            CancellationToken cancellationToken = default)
     {
-      // The id is HTML-encoded, not URL-encoded, before being appended as the last path segment; a
-      // null id leaves the URL ending in a slash.
-      string url = $"{requestUrl}/" + System.Web.HttpUtility.HtmlEncode(id?.ToString());
+      // The id is URL-encoded as one path segment before being appended; a null id leaves the URL
+      // ending in a slash.
+      string url = $"{requestUrl}/" + Uri.EscapeDataString(id?.ToString() ?? "");
 
       try
       {
@@ -99,7 +99,7 @@ namespace PrinoZa.Client.Utils
         // reaches the catch below with that parse error instead.
         var errorContent = await response.Content.ReadFromJsonAsync<ProblemDetails>(_jsonSerializerOptions, cancellationToken);
 
-        throw new ApplicationException($"Reason: {response.ReasonPhrase}, Message: {errorContent}");
+        throw new ApplicationException($"Reason: {response.ReasonPhrase}, Message: {errorContent?.Detail ?? errorContent?.Title}");
       }
       catch (Exception ex)
       {
@@ -174,15 +174,14 @@ namespace PrinoZa.Client.Utils
     }
 
     /// <summary>
-    /// When PostAsJsonAsync redirects a signed-out user it returns null, so reading Content here
-    /// then throws.
+    /// When PostAsJsonAsync redirects a signed-out user it returns null, and so do these three.
     /// </summary>
     public async Task<U> PostJsonAsync<U, T>(string requestUri,
                                              T value)
     {
       var response = await PostAsJsonAsync(requestUri, value);
 
-      return await response.Content.ReadFromJsonAsync<U>() ?? default;
+      return response == null ? default : await response.Content.ReadFromJsonAsync<U>() ?? default;
     }
 
     public async Task<string> PostJsonAsyncString<T>(string requestUri,
@@ -190,7 +189,7 @@ namespace PrinoZa.Client.Utils
     {
       HttpResponseMessage result = await this.PostAsJsonAsync(requestUri, value);      
 
-      return await result.Content.ReadAsStringAsync();
+      return result == null ? null : await result.Content.ReadAsStringAsync();
     }
 
     public async Task<byte[]> PostJsonAsyncByteArray<T>(string requestUri,
@@ -198,7 +197,7 @@ namespace PrinoZa.Client.Utils
     {
       HttpResponseMessage result = await this.PostAsJsonAsync(requestUri, value);
       
-      return await result.Content.ReadAsByteArrayAsync();
+      return result == null ? null : await result.Content.ReadAsByteArrayAsync();
     }
 
     /// <summary>

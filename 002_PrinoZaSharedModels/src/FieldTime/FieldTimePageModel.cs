@@ -193,8 +193,9 @@ namespace PrinoZa.Shared.Models.FieldTime
           {
             var currEmp = AllEmployees.FirstOrDefault(x => x.EmployeeID == emp.EmployeeID);
 
-            // Reading CostCode throws if the employee has no assignment on the filtered job.
-            var currentMostRecentCC = JobAssignments.Where(x => x.EmployeeID == emp.EmployeeID).OrderBy(x => x.JobNumber).ToList().FirstOrDefault(r => r.JobNumber.Equals(FilterValueJobId)).CostCode;
+            // An employee with no assignment on the filtered job (one on another job of the group)
+            // gets cost code 0.
+            var currentMostRecentCC = JobAssignments.Where(x => x.EmployeeID == emp.EmployeeID).OrderBy(x => x.JobNumber).ToList().FirstOrDefault(r => r.JobNumber.Equals(FilterValueJobId))?.CostCode ?? 0f;
 
             var coCheck = ChangeOrders.Where( co => co.JobNumber == FilterValueJobId);
             // When the job has several change orders, the first one is used; when it has none, the

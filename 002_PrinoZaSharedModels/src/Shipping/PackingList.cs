@@ -11,10 +11,10 @@ namespace PrinoZa.Shared.Models.Shipping
     public class PackingList
     {
         /// <summary>
-        /// PACKNO is a string key, so Dapper.Contrib does not treat it as database-generated and
-        /// the caller must set it before insert.
+        /// PACKNO is an explicit key, not database-generated: the caller sets it and the insert
+        /// writes it.
         /// </summary>
-        [Dapper.Contrib.Extensions.Key]
+        [Dapper.Contrib.Extensions.ExplicitKey]
         public string? PACKNO { get; set; }
         public int PACKJOBNO { get; set; }
         public string? PACKTO { get; set; }

@@ -37,6 +37,8 @@ public class HttpSafeTests(ApiServerFactory server) : PageTest(server)
         auth.SetNotAuthorized();
         Assert.Null(await Http.PostAsJsonAsync("/api/Nowhere/Post", 1));
         Assert.Equal(nav.BaseUri, nav.Uri);
+        Assert.Null(await Http.PostJsonAsync<List<int>, int>("/api/Nowhere/Post", 1));
+        Assert.Null(await Http.PostJsonAsyncString("/api/Nowhere/Post", 1));
     }
 
     [Fact]

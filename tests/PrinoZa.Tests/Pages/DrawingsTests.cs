@@ -40,10 +40,22 @@ public class DrawingsTests(ApiServerFactory server) : PageTest(server)
 
         await Fire(page, () => page.Find(".k-grid-search"), e => e.InputAsync(new() { Value = "Valve" }));
         page.WaitForAssertion(() => Assert.Equal(["24001-P-201"], Drawings()));
+        await Fire(page, () => page.Find(".k-grid-search"), e => e.InputAsync(new() { Value = "" }));
 
         await Fire(page, () => page.Find(".k-clear-value"), e => e.ClickAsync(new()));
         page.WaitForAssertion(() => Assert.Empty(Drawings()));
+
+        // Another job's list comes unfiltered, and the status radio goes back to All with it.
+        await PickJob("24001");
+        await Status("Released");
+        page.WaitForAssertion(() => Assert.Equal(["24001-P-101", "24001-P-103"], Drawings()));
+        await Fire(page, () => page.Find(".k-clear-value"), e => e.ClickAsync(new()));
+        await PickJob("24003");
+        page.WaitForAssertion(() => Assert.Equal(["24003-M-101"], Drawings()));
+        Assert.Equal("All", page.FindAll(".k-radio-list-item").Single(l => l.QuerySelector("input").HasAttribute("checked")).TextContent.Trim());
     }
+
+    private Task Status(string text) => Fire(page, () => page.FindAll(".k-radio-list-item label").First(l => l.TextContent == text).QuerySelector("input"), e => e.ChangeAsync(new() { Value = true }));
 
     [Theory]
     [InlineData("New", "24001-P-201")]
@@ -60,8 +72,6 @@ public class DrawingsTests(ApiServerFactory server) : PageTest(server)
         page.WaitForAssertion(() => Assert.Equal(drawings.Split(' '), Drawings()));
         await Status("All");
         page.WaitForAssertion(() => Assert.Equal(5, Drawings().Length));
-
-        Task Status(string text) => Fire(page, () => page.FindAll(".k-radio-list-item label").First(l => l.TextContent == text).QuerySelector("input"), e => e.ChangeAsync(new() { Value = true }));
     }
 
     [Theory]

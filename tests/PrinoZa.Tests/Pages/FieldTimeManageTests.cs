@@ -84,8 +84,9 @@ public class FieldTimeManageTests : PageTest
         var a = Stored(1001, 24002);
         Assert.Equal(("WELDER", Shifts.Day, "Day", "No"), (a.TSTrade, a.SelectedShift, a.TSShift, a.TSPerDiem));
         page.WaitForAssertion(() => Assert.Contains("TankFarmPipingSarahChenDayWELDER", Row("Tank Farm").TextContent.Replace(" ", "")), Wait);
-        page.WaitForAssertion(() => Assert.Contains(Server.Store.Emails, m => m.sSubject == "Trade changed on job 24001: Daniel Morgan"
-            && m.sMessage.Contains("Job: 24001 - Refinery Turnaround<br>") && m.sMessage.Contains("from PIPEFITTER to WELDER by Sarah Chen")), Wait);
+        // The e-mail names the job whose trade changed, not the job the page is filtered to (24001).
+        page.WaitForAssertion(() => Assert.Contains(Server.Store.Emails, m => m.sSubject == "Trade changed on job 24002: Daniel Morgan"
+            && m.sMessage.Contains("Job: 24002 - Tank Farm Piping<br>") && m.sMessage.Contains("from PIPEFITTER to WELDER by Sarah Chen")), Wait);
 
         await page.InvokeAsync(() => Row("Boiler").Children[4].ClickAsync(new()));
         var alert = page.InvokeAsync(() => Row("Boiler").QuerySelector("select").ChangeAsync(new ChangeEventArgs { Value = "1" }));

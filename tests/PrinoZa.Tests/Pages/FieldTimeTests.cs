@@ -87,6 +87,22 @@ public class FieldTimeTests(ApiServerFactory server) : PageTest(server)
     }
 
     [Fact]
+    public async Task Add_time_window_whose_lists_fail_to_load_takes_the_busy_indicator_away()
+    {
+        var page = await OpenJob();
+        var busy = false;
+        var operations = Services.GetRequiredService<ILongOperationService>();
+        operations.StartLongOperation += _ => busy = true;
+        operations.StopLongOperation += () => busy = false;
+        Refused.Add("/GetJobAssignments");
+
+        // The window's load fails on to the renderer, as it does in the browser.
+        await Assert.ThrowsAsync<ApplicationException>(() => page.InvokeAsync(() => Button(page, "Add Time").Click()));
+
+        Assert.False(busy);
+    }
+
+    [Fact]
     public async Task Enter_time_for_the_crew_saves_each_card_asks_before_straight_time_over_8_and_refuses_a_day_over_16_hours()
     {
         var page = await OpenJob();

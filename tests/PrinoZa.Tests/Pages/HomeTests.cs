@@ -23,6 +23,8 @@ public class HomeTests(ApiServerFactory server) : PageTest(server)
     [Fact]
     public void Signed_in_home_page_shows_the_employees_figures()
     {
+        // A stored link shorter than "http://" is taken as a bare address.
+        lock (Server.Store.Lock) Server.Store.Favorites.Add(new Favorites { ID = 99, Number = 1001, Link = "x.io", LinkTitle = "Short" });
         var page = RenderHome("DanielMorgan@company.example", "Daniel Morgan");
 
         var today = Server.Store.TimeRecords.Where(t => t.EmployeeID == 1001 && t.DateWorked.Date == DateTime.Today).Sum(t => t.Total);
@@ -30,6 +32,7 @@ public class HomeTests(ApiServerFactory server) : PageTest(server)
         Assert.Contains($"<strong>{today}</strong> hours recorded for today", page.Markup);
         Assert.Contains("Security Awareness", page.Markup);
         Assert.Contains("OSHA", page.Markup);
+        Assert.Contains("href=\"https://x.io\"", page.Markup);
         Assert.DoesNotContain("Not Authorized", page.Markup);
     }
 

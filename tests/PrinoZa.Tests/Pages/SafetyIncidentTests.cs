@@ -13,7 +13,8 @@ namespace PrinoZa.Tests.Pages;
 
 public class SafetyIncidentTests(ApiServerFactory server) : PageTest(server)
 {
-    private static readonly byte[] File = [0xFF, 0xD8, 0xFF, 0xE0, 1, 2, 3];
+    // A JPEG start whose base64, "/9j/4AECpdfA", holds the letters "pdf".
+    private static readonly byte[] File = [0xFF, 0xD8, 0xFF, 0xE0, 1, 2, 0xA5, 0xD7, 0xC0];
 
     private static void Wait(IRenderedComponent<TelerikRootComponent> page, Action check) => page.WaitForAssertion(check, TimeSpan.FromSeconds(10));
 
@@ -172,12 +173,19 @@ public class SafetyIncidentTests(ApiServerFactory server) : PageTest(server)
         var page = Open("DanielMorgan@company.example");
         await Edit(page, made.IncNum);
         await page.FindAll("input.k-textbox")[3].InputAsync(new() { Value = "Daniel Morgan" });
+        // A refused submit says so and takes the loading panel away; sending again goes through.
+        Refused.Add("/SubmitReport");
+        await Click(page, "Submit Incident Report");
+        var toaster = (MatToaster)Services.GetRequiredService<IMatToaster>();
+        Wait(page, () => { Assert.Contains(toaster.Toasts, t => t.Message == "Failure saving report. Make sure all dates are current."); Assert.Empty(page.FindAll(".loading-panel-wrapper")); });
+        Assert.Null(Stored(made.pkID).EmailedOn);
+        Refused.Clear();
         await Click(page, "Submit Incident Report");
 
         Wait(page, () => Assert.Contains("gold", page.FindAll(".tlvSafetyIncident .k-card-title").First(t => t.TextContent.Contains(made.IncNum)).GetAttribute("style")));
         Assert.Equal("Daniel Morgan", Stored(made.pkID).PrepBy);
         Assert.NotNull(Stored(made.pkID).EmailedOn);
-        Assert.Contains(Server.Store.Emails, m => m.sSubject.Contains(made.IncNum));
+        Assert.Contains(Server.Store.Emails, m => m.sSubject?.Contains(made.IncNum) == true);
     }
 
     [Fact]

@@ -118,6 +118,8 @@ public class SpecialAgreementsTests(ApiServerFactory server) : PageTest(server)
 
         page.WaitForAssertion(() => Assert.Empty(page.FindAll(".k-window")), Wait);
         Assert.Contains(Rows(page), r => r.Contains("Created by the test") && r.Contains("Advancement") && r.Contains("Pay Rate Local #: 77"));
+        await Click(page, ".k-toolbar button", "Add Special Agreement");
+        Assert.Empty(page.WaitForElement(".k-window #ApplicantId", Wait).GetAttribute("value") ?? "");
         var made = Server.Store.SpecialAgreements.Single(a => a.Notes == "Created by the test");
         Assert.Equal((5, 24001, SpecialAgreementTypes.Advancement, "77", 42m, true), (made.ApplicantId, made.JobNumber, made.Type, made.UnionLocal, made.PerDiemAmount, made.IsActive));
     }
@@ -140,6 +142,10 @@ public class SpecialAgreementsTests(ApiServerFactory server) : PageTest(server)
         await Click(page, ".k-toolbar button", "Add Special Agreement");
         Assert.Empty(page.WaitForElement(".k-window #ApplicantId", Wait).GetAttribute("value") ?? "");
         Assert.Empty(page.FindAll(".k-validation-summary"));
+        // No types until an applicant is chosen, and the applicants are offered again.
+        Assert.True(page.Find(".k-window select").HasAttribute("disabled"));
+        await page.Find(".k-window #ApplicantId").InputAsync(Value("Ann"));
+        page.WaitForAssertion(() => Assert.Contains("Ann Lee - 1042 (TX)", page.FindAll(".k-window .k-list-item").Select(li => li.TextContent)), Wait);
     }
 
     [Fact]
@@ -150,6 +156,8 @@ public class SpecialAgreementsTests(ApiServerFactory server) : PageTest(server)
 
         await page.Find("tbody tr:first-child .k-grid-edit-command").ClickAsync(new());
         IElement Popup(string selector) => page.WaitForElement(".k-grid-edit-popup " + selector, Wait);
+        // The types offered are those allowed for the row's applicant, who is no key employee.
+        Assert.Equal(["Advancement"], Popup("select").QuerySelectorAll("option").Select(o => o.TextContent).Where(t => t != ""));
         await Popup("#MileagePaid").ClickAsync(new());
         await Popup("#PerDiemAmount").ChangeAsync(Value("99"));
         await Popup("#UnionLocal").InputAsync(Value("999"));

@@ -65,7 +65,8 @@ public class FieldTimePageModelTests
         Assert.Equal(expected, string.Join(",", page.FilteredEmployees.Select(e => e.FullName)));
     }
 
-    // When the job has several change orders the first is used; with none, null.
+    // When the job has several change orders the first is used; with none, null. An employee with
+    // no assignment on the filtered job (B, on another job of the group) gets cost code 0.
     [Theory]
     [InlineData("", null)]
     [InlineData("CO-1", "CO-1")]
@@ -75,9 +76,9 @@ public class FieldTimePageModelTests
         var page = new FieldTimePageModel
         {
             WindowMode = WindowModes.EnterTime, FilterValueJobId = 12, FilterValueShift = Shifts.Night, DateFilterValue = Day.AddHours(9),
-            AllEmployees = { new() { EmployeeID = 1, DefaultTrade = "EL", MI = "Q" } },
-            FilteredEmployees = { new() { EmployeeID = 1, FullName = "A", HoursWorkedAllJobs = 7 }, new() { EmployeeID = 3, Layoff = true } },
-            JobAssignments = { new() { EmployeeID = 1, JobNumber = 7, CostCode = 1.5f }, new() { EmployeeID = 1, JobNumber = 12, CostCode = 2.5f } },
+            AllEmployees = { new() { EmployeeID = 1, DefaultTrade = "EL", MI = "Q" }, new() { EmployeeID = 2 } },
+            FilteredEmployees = { new() { EmployeeID = 1, FullName = "A", HoursWorkedAllJobs = 7 }, new() { EmployeeID = 3, Layoff = true }, new() { EmployeeID = 2, FullName = "B" } },
+            JobAssignments = { new() { EmployeeID = 1, JobNumber = 7, CostCode = 1.5f }, new() { EmployeeID = 1, JobNumber = 12, CostCode = 2.5f }, new() { EmployeeID = 2, JobNumber = 7, CostCode = 3.5f } },
             ChangeOrders = { new() { JobNumber = 7, ChangeOrder = "CO-X" } },
         };
         foreach (var co in orders.Split(',', StringSplitOptions.RemoveEmptyEntries))
@@ -85,7 +86,9 @@ public class FieldTimePageModelTests
 
         page.ReloadTimeRecordsEmployee();
 
-        var r = Assert.Single(page.TimeRecordsEmployee);
+        Assert.Equal(new[] { 1, 2 }, page.TimeRecordsEmployee.Select(e => e.EmployeeID));
+        Assert.Equal(0f, page.TimeRecordsEmployee[1].CostCode);
+        var r = page.TimeRecordsEmployee[0];
         Assert.True(r.IsNew && !r.Adjustment && r.IDTime == 0 && r.Guid != Guid.Empty && r.HoursWorkedAllJobs == 7);
         Assert.Equal((1, "A", 12, Day, Shifts.Night, 2.5f, "EL", "EL", "Q", expectedCo),
             (r.EmployeeID, r.FullName, r.JobNumber, r.DateWorked, r.ShiftWorked, r.CostCode, r.DefaultTrade, r.TimeRecordTrade, r.MI, r.ChangeOrder));

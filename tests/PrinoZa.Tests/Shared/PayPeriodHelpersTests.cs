@@ -58,16 +58,18 @@ public class PayPeriodHelpersTests
     }
 
     [Theory]
-    [InlineData("2024-05-07T15:00:00", "2024-04-30T00:00:00", true)]  // previous period, first day (after noon too)
-    [InlineData("2024-05-07T15:00:00", "2024-04-29T23:59:59", false)] // two periods back
-    [InlineData("2024-05-08T09:00:00", "2024-05-06T23:59:59", false)] // previous period, not first day
-    [InlineData("2024-05-08T09:00:00", "2024-05-07T00:00:00", true)]  // current start
-    [InlineData("2024-05-08T09:00:00", "2024-05-13T23:59:59", true)]  // current end
-    [InlineData("2024-05-08T09:00:00", "2024-05-14T00:00:00", false)] // next period
-    public void DateWorkedQualifiesForTimeEntry_CurrentPeriodOrPreviousOnFirstDay(string system, string worked, bool expected)
+    [InlineData("2024-05-07T11:59:59", "2024-04-30T00:00:00", false, true)]  // previous period, first day before noon
+    [InlineData("2024-05-07T15:00:00", "2024-04-30T00:00:00", false, false)] // previous period, first day after noon
+    [InlineData("2024-05-07T15:00:00", "2024-04-30T00:00:00", true, true)]   // the same, as an adjustment
+    [InlineData("2024-05-07T11:00:00", "2024-04-29T23:59:59", false, false)] // two periods back
+    [InlineData("2024-05-08T09:00:00", "2024-05-06T23:59:59", false, false)] // previous period, not first day
+    [InlineData("2024-05-08T09:00:00", "2024-05-07T00:00:00", false, true)]  // current start
+    [InlineData("2024-05-08T09:00:00", "2024-05-13T23:59:59", false, true)]  // current end
+    [InlineData("2024-05-08T09:00:00", "2024-05-14T00:00:00", false, false)] // next period
+    public void DateWorkedQualifiesForTimeEntry_CurrentPeriodOrPreviousOnFirstDayBeforeNoonOrAsAdjustment(string system, string worked, bool isAdjustment, bool expected)
     {
-        Assert.Equal(expected, PayPeriodHelpers.DateWorkedQualifiesForTimeEntry(D(system), D(worked)));
+        Assert.Equal(expected, PayPeriodHelpers.DateWorkedQualifiesForTimeEntry(D(system), D(worked), isAdjustment));
         Assert.Equal(expected, PayPeriodHelpers.DoesAllTimeWorkedQualifyForTimeEntry(D(system),
-            new[] { new PayPeriodHelpers.TimeEntryData { DateWorked = D(system) }, new PayPeriodHelpers.TimeEntryData { DateWorked = D(worked) } }));
+            new[] { new PayPeriodHelpers.TimeEntryData { DateWorked = D(system) }, new PayPeriodHelpers.TimeEntryData { DateWorked = D(worked), IsAdjustment = isAdjustment } }));
     }
 }

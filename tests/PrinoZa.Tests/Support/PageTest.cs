@@ -31,7 +31,7 @@ public abstract class PageTest : BunitContext, IClassFixture<ApiServerFactory>
         Server = server;
         DefaultWaitTimeout = TimeSpan.FromSeconds(10);
         JSInterop.Mode = JSRuntimeMode.Loose;
-        var http = server.CreateClient();
+        var http = server.CreateDefaultClient(new RefuseHandler(Refused));
         Services.AddSingleton(http);
         Services.AddSingleton(new PublicClient(http));
         Services.AddPrinoZaServices();
@@ -40,6 +40,19 @@ public abstract class PageTest : BunitContext, IClassFixture<ApiServerFactory>
 
     protected ApiServerFactory Server { get; }
     protected MemoryLocalStorage LocalStorage { get; } = new();
+
+    /// <summary>
+    /// Paths the client's requests fail on with 500, as from a failing server; empty unless a test adds one.
+    /// </summary>
+    protected HashSet<string> Refused { get; } = [];
+
+    private sealed class RefuseHandler(HashSet<string> refused) : DelegatingHandler
+    {
+        protected override Task<HttpResponseMessage> SendAsync(HttpRequestMessage request, CancellationToken cancellationToken) =>
+            refused.Any(request.RequestUri!.AbsolutePath.Contains)
+                ? Task.FromResult(new HttpResponseMessage(System.Net.HttpStatusCode.InternalServerError) { Content = new StringContent("refused") })
+                : base.SendAsync(request, cancellationToken);
+    }
 
     /// <summary>
     /// Signs in as a seeded employee, with the claims the sign-in stand-in issues.

@@ -72,7 +72,8 @@ namespace PrinoZa.Client.Components.FieldTime
 
         protected override async Task OnInitializedAsync()
         {
-            // Stop is not reached if a request in LoadDropDowns throws.
+            // Stop runs in the finally, so a request in LoadDropDowns that throws still releases
+            // the indicator.
             longOperationService.Start();
 
             pageModel = PageModel;
@@ -116,11 +117,16 @@ namespace PrinoZa.Client.Components.FieldTime
             else
                 model = new AddEditTimeGridViewModel();
 
-            await LoadDropDowns();
+            try
+            {
+                await LoadDropDowns();
 
-            await base.OnInitializedAsync();
-
-            longOperationService.Stop();
+                await base.OnInitializedAsync();
+            }
+            finally
+            {
+                longOperationService.Stop();
+            }
         }
 
         private async Task LoadDropDowns()

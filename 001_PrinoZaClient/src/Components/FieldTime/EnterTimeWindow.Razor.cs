@@ -314,7 +314,7 @@ namespace PrinoZa.Client.Components.FieldTime
 			builder.AddAttribute(6, "WindowTitle", (RenderFragment)(title =>
 			{
 				title.OpenElement(7, "b");
-				title.AddContent(8, currentPage.FullName);
+				title.AddContent(8, currentPage?.FullName);
 				title.CloseElement();
 			}));
 			builder.AddAttribute(9, "WindowContent", (RenderFragment)(content =>

@@ -190,18 +190,17 @@ public class FieldTimeManageJobInfo : ComponentBase
                         break;
                     case nameof(newJobAssignment.TSTrade):
 
-                        // The subject and body use FilterValueJobId, the job being filtered on,
-                        // not newJobAssignment.JobNumber, so the e-mail names whichever job the
-                        // page is filtered to.
+                        // The subject and body name the job whose trade changed, which need not
+                        // be the job the page is filtered to.
                         EmailModel emailObj = new()
                         {
                             AutoEmailClassId = 41,
                             AutoEmailGroupClassId = 1,
-                            sSubject = string.Format(Resources.EmailTradeChanged_Subject, pageModel.FilterValueJobId, LISTEMPcontext.FullName),
+                            sSubject = string.Format(Resources.EmailTradeChanged_Subject, newJobAssignment.JobNumber, LISTEMPcontext.FullName),
 
                             sMessage = string.Format(
                                 Resources.EmailTradeChanged,
-                                pageModel.AllJobs.FirstOrDefault(x => x.JobNumber == pageModel.FilterValueJobId)?.JobHeader,
+                                pageModel.AllJobs.FirstOrDefault(x => x.JobNumber == newJobAssignment.JobNumber)?.JobHeader,
                                 LISTEMPcontext.FullName,
                                 oldJobAssignment.TSTrade,
                                 newJobAssignment.TSTrade,

@@ -139,14 +139,15 @@ public partial class SpecialAgreementsGrid : ComponentBase
     /// <summary>
     /// Only key field employees may get a DirectAppointment agreement, and it is listed first.
     /// Everyone else, including an applicant with no employee number (zero or less), gets only
-    /// Advancement, and the server is not asked.
+    /// Advancement, and the server is not asked. employeeNumber is the create form's chosen
+    /// applicant's, or the edited row's.
     /// </summary>
-    private async Task LoadSpecialAgreementTypes()
+    private async Task LoadSpecialAgreementTypes(int employeeNumber)
     {
         var isKeyFieldEmployee = false;
-        if (newSpecialAgreement.EmployeeNumber > 0)
+        if (employeeNumber > 0)
         {
-            isKeyFieldEmployee = await httpClient.GetJsonAsync<bool>($"/api/FieldHiring/IsKeyFieldEmployee/{newSpecialAgreement.EmployeeNumber}");
+            isKeyFieldEmployee = await httpClient.GetJsonAsync<bool>($"/api/FieldHiring/IsKeyFieldEmployee/{employeeNumber}");
         }
 
         // A new list, rather than a cleared one, gives the drop-downs a new Data reference, so
@@ -222,6 +223,8 @@ public partial class SpecialAgreementsGrid : ComponentBase
 
         if (isSuccessful)
         {
+            // A fresh model, as on Cancel, so the next Add starts empty.
+            newSpecialAgreement = new CreateSpecialAgreementGridItemViewModel();
             // reload data on successful creation
             await LoadData();
             // back to grid after create successful
@@ -264,6 +267,8 @@ public partial class SpecialAgreementsGrid : ComponentBase
      {
          args.IsCancelled = true;
          mode = Mode.Add;
+         // No applicant is chosen yet, so no types are offered from an earlier form or row.
+         agreementTypes = new List<SpecialAgreementType>();
      }
 
      /// <summary>
@@ -296,11 +301,12 @@ public partial class SpecialAgreementsGrid : ComponentBase
          if (string.IsNullOrWhiteSpace(value as string) || newSpecialAgreement.ApplicantId == 0)
          {
              newSpecialAgreement.ChosenApplicant = string.Empty;
+             agreementTypes = new List<SpecialAgreementType>();
          }
          else
          {
              await LoadJobsData();
-             await LoadSpecialAgreementTypes();
+             await LoadSpecialAgreementTypes(newSpecialAgreement.EmployeeNumber);
          }
      }
 
@@ -360,6 +366,8 @@ public partial class SpecialAgreementsGrid : ComponentBase
         builder.AddAttribute(13, "PageSize", 15);
         builder.AddAttribute(14, "GridToolBarTemplate", (RenderFragment)RenderToolBar);
         builder.AddAttribute(15, "GridColumns", (RenderFragment)RenderColumns);
+        // The row editor offers the types allowed for the edited row's applicant.
+        builder.AddAttribute(23, "OnEdit", EventCallback.Factory.Create<GridCommandEventArgs>(this, args => LoadSpecialAgreementTypes(((SpecialAgreementGridItemViewModel)args.Item).EmployeeNumber)));
         builder.CloseComponent();
 
         // The window exists only in Add mode and is always visible while it exists. Closing it
@@ -405,8 +413,8 @@ public partial class SpecialAgreementsGrid : ComponentBase
         builder.AddAttribute(7, "Editable", true);
         builder.AddAttribute(8, "FilterMenuType", FilterMenuType.CheckBoxList);
         builder.AddAttribute(9, "Width", "170px");
-        // The row editor offers the same agreementTypes list that LoadSpecialAgreementTypes builds
-        // for the create form's chosen applicant.
+        // The row editor offers the agreementTypes list that OnEdit has LoadSpecialAgreementTypes
+        // build for the edited row's applicant.
         builder.AddAttribute(10, "EditorTemplate", (RenderFragment<object>)(context => editorBuilder =>
         {
             var item = (SpecialAgreementGridItemViewModel)context;
@@ -758,11 +766,13 @@ public partial class SpecialAgreementsGrid : ComponentBase
             formBuilder.AddAttribute(103, "type", "reset");
             formBuilder.AddAttribute(104, "class", "btn btn-secondary");
             // Replacing the model, rather than leaving it, means the next Add starts with no
-            // applicant, job or flags from the cancelled attempt.
-            formBuilder.AddAttribute(105, "onclick", EventCallback.Factory.Create<MouseEventArgs>(this, () =>
+            // applicant, job or flags from the cancelled attempt; its applicant and job lists are
+            // then filled again.
+            formBuilder.AddAttribute(105, "onclick", EventCallback.Factory.Create<MouseEventArgs>(this, async () =>
             {
                 mode = Mode.Grid;
                 newSpecialAgreement = new CreateSpecialAgreementGridItemViewModel();
+                await LoadData();
             }));
             formBuilder.AddContent(106, "Cancel");
             formBuilder.CloseElement();

@@ -59,7 +59,9 @@ namespace PrinoZa.Client.Pages.Shop
             // Renders now so every tile shows its loader before any thumbnail content exists.
             StateHasChanged();
 
-            Parallel.ForEach(Images, new ParallelOptions() { MaxDegreeOfParallelism = 5}, async image =>
+            // Awaited, so at most five thumbnails are requested at once and a failed request
+            // reaches this method's caller.
+            await Parallel.ForEachAsync(Images, new ParallelOptions() { MaxDegreeOfParallelism = 5}, async (image, cancellationToken) =>
             {
 
                 // Each thumbnail is fetched from the photo path, while the tile links to the photo

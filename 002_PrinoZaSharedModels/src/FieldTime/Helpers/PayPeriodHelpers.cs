@@ -181,11 +181,11 @@ namespace PrinoZa.Shared.Models.FieldTime.Helpers
         public static bool IsDateWorkedInCurrentPayPeriod(DateTime systemDate, DateTime date)
             => IsInRange(date, CurrentPayPeriod(systemDate).Start, CurrentPayPeriod(systemDate).End);
 
-        public static bool DateWorkedQualifiesForTimeEntry(DateTime systemDate, DateTime dateWorked)
+        public static bool DateWorkedQualifiesForTimeEntry(DateTime systemDate, DateTime dateWorked, bool isAdjustment = false)
         {
-            // The variable name says "before cutoff", but no hour is checked here. The whole first
-            // day qualifies, including after noon.
-            var isFirstDayOfPayPeriodBeforeCutoff = IsDateFirstDayOfCurrentPayPeriod(systemDate);
+            // The previous period qualifies on the first day before noon, as in
+            // GetMinDateForTimeEntry; from noon on, only for an adjustment.
+            var isFirstDayOfPayPeriodBeforeCutoff = IsDateFirstDayOfCurrentPayPeriod(systemDate) && (!IsInTimeEntryAdjustmentRequiredPeriod(systemDate) || isAdjustment);
             
             return (isFirstDayOfPayPeriodBeforeCutoff && IsDateWorkedWithinPreviousPayPeriod(systemDate, dateWorked))
                 || IsDateWorkedInCurrentPayPeriod(systemDate, dateWorked);
@@ -204,7 +204,7 @@ namespace PrinoZa.Shared.Models.FieldTime.Helpers
         }
 
         public static bool DoesAllTimeWorkedQualifyForTimeEntry(DateTime systemDate, IEnumerable<TimeEntryData> timeEntries)
-            => timeEntries.All(x => DateWorkedQualifiesForTimeEntry(systemDate, x.DateWorked));
+            => timeEntries.All(x => DateWorkedQualifiesForTimeEntry(systemDate, x.DateWorked, x.IsAdjustment));
 
         public static bool AreAnyTimeRecordsLocked(DateTime systemDate, IEnumerable<TimeEntryData> timeEntries)
             => timeEntries.Any(x => x.IsLocked && !x.IsAdjustment);
