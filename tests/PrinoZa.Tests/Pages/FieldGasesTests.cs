@@ -1,9 +1,6 @@
 using AngleSharp.Dom;
 using Bunit;
 using Microsoft.AspNetCore.Components;
-using Microsoft.AspNetCore.Mvc.Testing.Handlers;
-using Microsoft.Extensions.DependencyInjection;
-using PrinoZa.Client.Shared;
 using PrinoZa.Client.Shared.Containers;
 using PrinoZa.Shared.Models.FieldGases;
 using PrinoZa.Tests.Support;
@@ -18,11 +15,8 @@ public class FieldGasesTests : PageTest
 {
     // A browser's fetch never answers synchronously; the in-process server can, on a busy machine, and then the page
     // loads its grids through @refs its first render has not set yet. So here every answer comes after the caller yields.
-    public FieldGasesTests(ApiServerFactory server) : base(server)
+    public FieldGasesTests(ApiServerFactory server) : base(server, new Later())
     {
-        var http = server.CreateDefaultClient(server.ClientOptions.BaseAddress, new RedirectHandler(), new CookieContainerHandler(), new Later());
-        Services.AddSingleton(http);
-        Services.AddSingleton(new PublicClient(http));
     }
 
     private sealed class Later : DelegatingHandler

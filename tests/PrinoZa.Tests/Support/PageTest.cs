@@ -4,6 +4,7 @@ using Blazored.LocalStorage;
 using Bunit;
 using Bunit.TestDoubles;
 using Microsoft.AspNetCore.Mvc.Testing;
+using Microsoft.AspNetCore.Mvc.Testing.Handlers;
 using Microsoft.Extensions.DependencyInjection;
 using PrinoZa.Client;
 using PrinoZa.Client.Shared;
@@ -22,16 +23,18 @@ public sealed class ApiServerFactory : WebApplicationFactory<Server::Program>
 }
 
 /// <summary>
-/// A bUnit context with the services Program.cs registers, its HTTP clients pointed at the stand-in.
+/// A bUnit context with the services Program.cs registers, its HTTP clients pointed at the stand-in
+/// through the given handlers, after those CreateClient uses and the one that refuses Refused paths.
 /// </summary>
 public abstract class PageTest : BunitContext, IClassFixture<ApiServerFactory>
 {
-    protected PageTest(ApiServerFactory server)
+    protected PageTest(ApiServerFactory server, params DelegatingHandler[] handlers)
     {
         Server = server;
         DefaultWaitTimeout = TimeSpan.FromSeconds(10);
         JSInterop.Mode = JSRuntimeMode.Loose;
-        var http = server.CreateDefaultClient(new RefuseHandler(Refused));
+        var http = server.CreateDefaultClient(server.ClientOptions.BaseAddress,
+            [new RedirectHandler(), new CookieContainerHandler(), new RefuseHandler(Refused), .. handlers]);
         Services.AddSingleton(http);
         Services.AddSingleton(new PublicClient(http));
         Services.AddPrinoZaServices();
@@ -55,9 +58,6 @@ public abstract class PageTest : BunitContext, IClassFixture<ApiServerFactory>
     }
 
     /// <summary>
-    /// Signs in as a seeded employee, with the claims the sign-in stand-in issues.
-    /// </summary>
-    /// <summary>
     /// Waits for the element, then raises the event on the renderer's thread on a fresh copy of it.
     /// </summary>
     protected static async Task Fire<T>(IRenderedComponent<T> on, Func<AngleSharp.Dom.IElement> find, Func<AngleSharp.Dom.IElement, Task> raise) where T : Microsoft.AspNetCore.Components.IComponent
@@ -66,6 +66,9 @@ public abstract class PageTest : BunitContext, IClassFixture<ApiServerFactory>
         await on.InvokeAsync(() => raise(find()));
     }
 
+    /// <summary>
+    /// Signs in as a seeded employee, with the claims the sign-in stand-in issues.
+    /// </summary>
     protected BunitAuthorizationContext SignIn(string email, string name)
     {
         var auth = AddAuthorization();

@@ -772,7 +772,8 @@ public partial class SpecialAgreementsGrid : ComponentBase
             {
                 mode = Mode.Grid;
                 newSpecialAgreement = new CreateSpecialAgreementGridItemViewModel();
-                await LoadData();
+                await LoadApplicantsData();
+                await LoadJobsData();
             }));
             formBuilder.AddContent(106, "Cancel");
             formBuilder.CloseElement();
