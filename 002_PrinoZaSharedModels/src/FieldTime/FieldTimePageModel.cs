@@ -30,38 +30,38 @@ namespace PrinoZa.Shared.Models.FieldTime
 
     public int Intpage { get; set; } = 1;
 
-    public IList<AddEditTimeCardViewModel> AllEmployees { get; set; } = (IList<AddEditTimeCardViewModel>) new List<AddEditTimeCardViewModel>();
+    public IList<AddEditTimeCardViewModel> AllEmployees { get; set; } = new List<AddEditTimeCardViewModel>();
 
-    public IList<AddEditTimeCardViewModel> FilteredEmployees { get; set; } = (IList<AddEditTimeCardViewModel>) new List<AddEditTimeCardViewModel>();
+    public IList<AddEditTimeCardViewModel> FilteredEmployees { get; set; } = new List<AddEditTimeCardViewModel>();
 
-    public IList<AddEditTimeGridViewModel> AllTimeRecords { get; set; } = (IList<AddEditTimeGridViewModel>) new List<AddEditTimeGridViewModel>();
+    public IList<AddEditTimeGridViewModel> AllTimeRecords { get; set; } = new List<AddEditTimeGridViewModel>();
 
-    public IList<AddEditTimeGridViewModel> EnterTimeCards { get; set; } = (IList<AddEditTimeGridViewModel>) new List<AddEditTimeGridViewModel>();
+    public IList<AddEditTimeGridViewModel> EnterTimeCards { get; set; } = new List<AddEditTimeGridViewModel>();
 
-    public IList<AddEditTimeGridViewModel> TimeRecordsEmployee { get; set; } = (IList<AddEditTimeGridViewModel>) new List<AddEditTimeGridViewModel>();
+    public IList<AddEditTimeGridViewModel> TimeRecordsEmployee { get; set; } = new List<AddEditTimeGridViewModel>();
 
-    public IList<States> AllStates { get; set; } = (IList<States>) new List<States>();
+    public IList<States> AllStates { get; set; } = new List<States>();
 
-    public IList<Job_Model> AllJobs { get; set; } = (IList<Job_Model>) new List<Job_Model>();
+    public IList<Job_Model> AllJobs { get; set; } = new List<Job_Model>();
 
-    public IList<int> SelectedJobs { get; set; } = (IList<int>) new List<int>();
+    public IList<int> SelectedJobs { get; set; } = new List<int>();
 
-    public IList<FieldTimeEmployeeViewModel> EveryEmployee { get; set; } = (IList<FieldTimeEmployeeViewModel>) new List<FieldTimeEmployeeViewModel>();
+    public IList<FieldTimeEmployeeViewModel> EveryEmployee { get; set; } = new List<FieldTimeEmployeeViewModel>();
 
-    public IList<JobAssignment> JobAssignments { get; set; } = (IList<JobAssignment>) new List<JobAssignment>();
+    public IList<JobAssignment> JobAssignments { get; set; } = new List<JobAssignment>();
 
-    public IList<CostCode> CostCodes { get; set; } = (IList<CostCode>) new List<CostCode>();
+    public IList<CostCode> CostCodes { get; set; } = new List<CostCode>();
 
-    public IList<ChangeOrders> ChangeOrders { get; set; } = (IList<ChangeOrders>) new List<ChangeOrders>();
+    public IList<ChangeOrders> ChangeOrders { get; set; } = new List<ChangeOrders>();
 
-    public IList<DropdownModel<Shifts>> ShiftOptions { get; set; } = (IList<DropdownModel<Shifts>>) new List<DropdownModel<Shifts>>();
+    public IList<DropdownModel<Shifts>> ShiftOptions { get; set; } = new List<DropdownModel<Shifts>>();
 
-    public IList<Trades> TradeOptions { get; set; } = (IList<Trades>) new List<Trades>();
+    public IList<Trades> TradeOptions { get; set; } = new List<Trades>();
 
     [DataType(DataType.Date)]
     public DateTime DateFilterValue { get; set; } = DateTime.Now.Date;
 
-    public Shifts? FilterValueShift { get; set; } = new Shifts?(Shifts.Day);
+    public Shifts? FilterValueShift { get; set; } = Shifts.Day;
 
     /// <summary>
     /// Intpage is one-based; when it is out of range this falls back to the first card, or null
@@ -71,7 +71,7 @@ namespace PrinoZa.Shared.Models.FieldTime
     {
       get
       {
-        return this.EnterTimeCards.Any<AddEditTimeGridViewModel>() && this.Intpage > 0 && this.Intpage - 1 < this.EnterTimeCards.Count<AddEditTimeGridViewModel>() ? this.EnterTimeCards[this.Intpage - 1] : this.EnterTimeCards.FirstOrDefault<AddEditTimeGridViewModel>();
+        return this.EnterTimeCards.Any() && this.Intpage > 0 && this.Intpage - 1 < this.EnterTimeCards.Count() ? this.EnterTimeCards[this.Intpage - 1] : this.EnterTimeCards.FirstOrDefault();
       }
     }
 
@@ -83,7 +83,7 @@ namespace PrinoZa.Shared.Models.FieldTime
       {
         // The filtered job, when nonzero, comes first, followed by SelectedJobs; duplicates are
         // kept, which affects the Count check in ReloadFilteredEmployees.
-        return (IList<int>) (this.FilterValueJobId != 0 ? new List<int> { this.FilterValueJobId } : new List<int>()).Concat<int>((IEnumerable<int>) this.SelectedJobs).ToList<int>();
+        return (this.FilterValueJobId != 0 ? new List<int> { this.FilterValueJobId } : new List<int>()).Concat(this.SelectedJobs).ToList();
       }
     }
 
@@ -112,7 +112,7 @@ namespace PrinoZa.Shared.Models.FieldTime
       // For each employee, the record on the filtered job is preferred, otherwise the first
       // record. TimeRecords and DefaultCostCode cover only the filter date; DefaultCostCode is 0
       // when there is none that day.
-      this.AllEmployees = (IList<AddEditTimeCardViewModel>) this.AllTimeRecords.GroupBy<AddEditTimeGridViewModel, int>((Func<AddEditTimeGridViewModel, int>) (x => x.EmployeeID)).Select<IGrouping<int, AddEditTimeGridViewModel>, AddEditTimeGridViewModel>((Func<IGrouping<int, AddEditTimeGridViewModel>, AddEditTimeGridViewModel>) (g => g.FirstOrDefault<AddEditTimeGridViewModel>((Func<AddEditTimeGridViewModel, bool>) (y => y.JobNumber == this.FilterValueJobId)) ?? g.First<AddEditTimeGridViewModel>())).Select<AddEditTimeGridViewModel, AddEditTimeCardViewModel>((Func<AddEditTimeGridViewModel, AddEditTimeCardViewModel>) (x => new AddEditTimeCardViewModel()
+      this.AllEmployees = this.AllTimeRecords.GroupBy(x => x.EmployeeID).Select(g => g.FirstOrDefault(y => y.JobNumber == this.FilterValueJobId) ?? g.First()).Select(x => new AddEditTimeCardViewModel()
       {
         EmployeeID = x.EmployeeID,
         FullName = x.FullName,
@@ -126,9 +126,9 @@ namespace PrinoZa.Shared.Models.FieldTime
         DoesQualifyForTimeEntry = x.DoesQualifyForTimeEntry,
         TSShift = x.TSShift,
         PerDiem = x.TSPERDIEM,
-        TimeRecords = this.AllTimeRecords.Where<AddEditTimeGridViewModel>((Func<AddEditTimeGridViewModel, bool>) (r => r.EmployeeID == x.EmployeeID && r.DateWorked.Date == this.DateFilterValue.Date)).ToList<AddEditTimeGridViewModel>(),
+        TimeRecords = this.AllTimeRecords.Where(r => r.EmployeeID == x.EmployeeID && r.DateWorked.Date == this.DateFilterValue.Date).ToList(),
         Date = this.DateFilterValue.Date,
-        Info = employeeInfo.First<EmployeeInfo>((Func<EmployeeInfo, bool>) (y => y.EmployeeID == x.EmployeeID)),
+        Info = employeeInfo.First(y => y.EmployeeID == x.EmployeeID),
         EmployeeAddress = x.EmployeeAddress,
         EmployeeCity = x.EmployeeCity,
         EmployeeState = x.EmployeeState,
@@ -139,16 +139,16 @@ namespace PrinoZa.Shared.Models.FieldTime
         EMPEMAIL = x.EMPEMAIL,
         PayStubEmail = x.PayStubEmail,
         DirectDeposit = x.DirectDeposit,
-        HoursWorkedAllJobs = this.AllTimeRecords.FirstOrDefault<AddEditTimeGridViewModel>((Func<AddEditTimeGridViewModel, bool>) (r => r.EmployeeID == x.EmployeeID)).HoursWorkedAllJobs,
-        DefaultCostCode = this.AllTimeRecords.Where<AddEditTimeGridViewModel>((Func<AddEditTimeGridViewModel, bool>) (r => r.EmployeeID == x.EmployeeID && r.DateWorked.Date == this.DateFilterValue.Date)).FirstOrDefault<AddEditTimeGridViewModel>()?.CostCode ?? 0f
-      })).ToList<AddEditTimeCardViewModel>();
+        HoursWorkedAllJobs = this.AllTimeRecords.FirstOrDefault(r => r.EmployeeID == x.EmployeeID).HoursWorkedAllJobs,
+        DefaultCostCode = this.AllTimeRecords.Where(r => r.EmployeeID == x.EmployeeID && r.DateWorked.Date == this.DateFilterValue.Date).FirstOrDefault()?.CostCode ?? 0f
+      }).ToList();
       // FilteredEmployees is derived from AllEmployees, so it must be rebuilt after every reload.
       this.ReloadFilteredEmployees();
     }
 
     public void ReloadFilteredEmployees()
     {
-      this.FilteredEmployees = this.AllEmployees is null ? (IList<AddEditTimeCardViewModel>) new List<AddEditTimeCardViewModel>() : (IList<AddEditTimeCardViewModel>) this.AllEmployees.Where<AddEditTimeCardViewModel>((Func<AddEditTimeCardViewModel, bool>) (x =>
+      this.FilteredEmployees = this.AllEmployees is null ? new List<AddEditTimeCardViewModel>() : this.AllEmployees.Where(x =>
       {
         // With no shift filter, laid-off employees are kept as well.
         if (!this.FilterValueShift.HasValue)
@@ -157,7 +157,7 @@ namespace PrinoZa.Shared.Models.FieldTime
         // FilterValueJobId 12 plus one selected job gives a count of 2, so any shift passes.
         // Laid-off employees are dropped.
         return (this.JobGroups.Count != 1 || x.TSShift == this.FilterValueShift) && !x.Layoff;
-      })).OrderBy<AddEditTimeCardViewModel, bool>((Func<AddEditTimeCardViewModel, bool>) (x => x.Layoff)).ThenBy<AddEditTimeCardViewModel, string>((Func<AddEditTimeCardViewModel, string>) (x => x.FullName)).ToList<AddEditTimeCardViewModel>();
+      }).OrderBy(x => x.Layoff).ThenBy(x => x.FullName).ToList();
     }
 
     /// <summary>
@@ -170,7 +170,7 @@ namespace PrinoZa.Shared.Models.FieldTime
       {
         case FieldTimePageModel.TimeWindowMode.RotateEmployee:
           // Every filtered employee needs at least one record in AllTimeRecords, or First throws.
-          timeGridViewModelList = (IList<AddEditTimeGridViewModel>) this.FilteredEmployees.Select<AddEditTimeCardViewModel, AddEditTimeGridViewModel>((Func<AddEditTimeCardViewModel, AddEditTimeGridViewModel>) (y => this.AllTimeRecords.First<AddEditTimeGridViewModel>((Func<AddEditTimeGridViewModel, bool>) (x => x.EmployeeID == y.EmployeeID)))).ToList<AddEditTimeGridViewModel>();
+          timeGridViewModelList = this.FilteredEmployees.Select(y => this.AllTimeRecords.First(x => x.EmployeeID == y.EmployeeID)).ToList();
           break;
         case FieldTimePageModel.TimeWindowMode.RotateTime:
           // Shares the same list instance rather than a copy, so call ReloadTimeRecordsEmployee
