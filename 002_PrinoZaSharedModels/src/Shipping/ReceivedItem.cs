@@ -82,9 +82,7 @@ namespace PrinoZa.Shared.Models.Shipping
         {
             get
             {
-                var questionableQty = Quantity;
-                int addonQty = EXTRAQTY;
-                return questionableQty + addonQty;
+                return Quantity + EXTRAQTY;
             }
         }
         /// <summary>
@@ -95,12 +93,7 @@ namespace PrinoZa.Shared.Models.Shipping
         {
             get
             {
-                var questionableQty = Quantity;
-                int addonQty = EXTRAQTY;
-                var created = questionableQty + addonQty;
-                var currentQc = ReceivedQuantiy;
-
-                return created - currentQc;
+                return Quantity + EXTRAQTY - ReceivedQuantiy;
             }
         }
     }

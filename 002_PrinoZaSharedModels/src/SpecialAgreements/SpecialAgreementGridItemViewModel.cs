@@ -29,10 +29,9 @@ public record SpecialAgreementGridItemViewModel
     {
         get
         {
-            string middle = ApplicantMiddleName;
             // The trims keep single spaces when a part is empty: "Ann", "", "Lee" gives "Ann Lee".
             // A null part concatenates as empty.
-            return ((ApplicantFirstName + " " + middle).Trim() + " " + ApplicantLastName).Trim();
+            return ((ApplicantFirstName + " " + ApplicantMiddleName).Trim() + " " + ApplicantLastName).Trim();
         }
     }
 
