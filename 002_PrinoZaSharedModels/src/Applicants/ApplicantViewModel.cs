@@ -11,16 +11,16 @@ namespace PrinoZa.Shared.Models.Applicants
         {
             get
             {
-                var displayAsOfficeOrPM = EmployeeNumber > 0 ?
+                var displayName = EmployeeNumber > 0 ?
                                 $"{FullName} - {EmployeeNumber}" :
                                 $"{FullName} - New";
                 if (!string.IsNullOrWhiteSpace(this.AppliedForState))
                 {
                     // Trim removes padding around the state code so the brackets hug it.
-                    displayAsOfficeOrPM += " (" + this.AppliedForState.Trim() + ")";
+                    displayName += " (" + this.AppliedForState.Trim() + ")";
                 }
 
-                return displayAsOfficeOrPM;
+                return displayName;
             }
         }
         public int EmployeeNumber { get; set; }
