@@ -4,10 +4,10 @@ using PrinoZa.Shared.Models.FieldTime.Validation;
 
 namespace PrinoZa.Tests.Shared;
 
-public class AddEditTimeCardViewModelValidatorTests
+public class AddEditTimeGridViewModelValidatorTests
 {
     const string Over16 = "Employee has already worked 16 hours today.";
-    static readonly AddEditTimeCardViewModelValidator Validator = new();
+    static readonly AddEditTimeGridViewModelValidator Validator = new();
 
     static string[] Messages(AddEditTimeGridViewModel m, string ruleSet) =>
         Validator.Validate(m, o => o.IncludeRuleSets(ruleSet)).Errors.Select(e => e.ErrorMessage).OrderBy(s => s).ToArray();

@@ -2,9 +2,9 @@ using FluentValidation;
 
 namespace PrinoZa.Shared.Models.FieldTime.Validation;
 
-public class AddEditTimeCardViewModelValidator : AbstractValidator<AddEditTimeGridViewModel>
+public class AddEditTimeGridViewModelValidator : AbstractValidator<AddEditTimeGridViewModel>
 {
-	public AddEditTimeCardViewModelValidator()
+	public AddEditTimeGridViewModelValidator()
 	{
 		RuleSet("Errors", delegate
 		{
