@@ -3,7 +3,7 @@ namespace PrinoZa.Shared.Models.FieldGases
     public class GiveMeGasRequestModel
     {
         /// <summary>
-        /// RequestType chooses which of these three request lists the caller wants.
+        /// RequestType chooses which request list the caller wants.
         /// </summary>
         public enum RequestTypes
         {
