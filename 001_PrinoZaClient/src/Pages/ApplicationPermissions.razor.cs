@@ -805,10 +805,9 @@ namespace PrinoZa.Client.Pages
             {
                 isLoadingData = true;
                 selectApp = menuItemID;
-                ObservableCollection<Index_Menu> TMP = await Http.GetJsonAsync<ObservableCollection<Index_Menu>>("/api/Index/GetEmployeesPerApp/" + selectApp);
                 // The whole collection is replaced, not changed in place, so the grid picks it up
                 // on the next render.
-                EmpsForApps = TMP;
+                EmpsForApps = await Http.GetJsonAsync<ObservableCollection<Index_Menu>>("/api/Index/GetEmployeesPerApp/" + selectApp);
 
                 isLoadingData = false;
             }
@@ -835,17 +834,15 @@ namespace PrinoZa.Client.Pages
                 // thisEmployee is looked up from the list already loaded, not from the server. It
                 // is null if the name is missing from that list.
                 thisEmployee = employees.Where(p=>p.EmpUserName == EmpUserName).FirstOrDefault();
-                ObservableCollection<Index_Menu> r = await Http.GetJsonAsync<ObservableCollection<Index_Menu>>("/api/Index/GetAllUserMenu/" + EmpUserName);               
                 // The collections are fetched one after the other, so for a short time userApps
                 // belongs to the new employee while allApps still belongs to the last one. The
                 // render at the end shows both together.
-                userApps = r;
+                userApps = await Http.GetJsonAsync<ObservableCollection<Index_Menu>>("/api/Index/GetAllUserMenu/" + EmpUserName);
 
                 
 
 
-                ObservableCollection<Index_Menu> a = await Http.GetJsonAsync<ObservableCollection<Index_Menu>>("/api/Index/GetUserCategoryAssignments/" + EmpUserName);                
-                allApps = a;
+                allApps = await Http.GetJsonAsync<ObservableCollection<Index_Menu>>("/api/Index/GetUserCategoryAssignments/" + EmpUserName);
 
                 StateHasChanged();
             }

@@ -82,14 +82,14 @@ namespace PrinoZa.Client.Pages
                 {
                   
                     string username = "";
-                    foreach (var clainObj in user.Claims.ToList())
+                    foreach (var claim in user.Claims.ToList())
                     {
                         // The sign-in name comes from the "preferred_username" claim, which holds
                         // the email used for the employee lookup. If several such claims exist,
                         // the last one wins. If there is none, the lookup runs with an empty name.
-                        if(clainObj.Type == "preferred_username")
+                        if(claim.Type == "preferred_username")
                         {
-                            username = clainObj.Value.ToString();
+                            username = claim.Value;
                         }
                     }
                 var dbUser = await Http.GetJsonAsync<Employee>($"/api/Login/GetCurrentEmployee/" + username);
@@ -146,8 +146,7 @@ namespace PrinoZa.Client.Pages
                     // request uses the number and the end date in BenefitNote the hire date.
                     await CalcBenefitTime();
 
-                    var favSites = await Http.GetJsonAsync<List<Favorites>>("api/Index/GetFavorites/" + dbUser.EmpNumber);
-                    Favorites = favSites;
+                    Favorites = await Http.GetJsonAsync<List<Favorites>>("api/Index/GetFavorites/" + dbUser.EmpNumber);
                     string firstHTTPcharacters;
                     string parseFavTest;
                     foreach (var fav in Favorites)
@@ -164,10 +163,8 @@ namespace PrinoZa.Client.Pages
                         }
                     }
                     trainingData = await Http.GetJsonAsync<List<KnowBe4TrainingData>>("api/Index/GetTrainingData");
-                    var expLists = await Http.GetJsonAsync<List<Expenses>>("api/Index/GetEmpExpenses/"+meEmpNumber);
-                    ExpensesList = expLists;
-                    var toApprove = await Http.GetJsonAsync<List<ExpIndex>>("api/Index/GetExpToApprove/" + meEmpNumber);
-                    expApprove = toApprove;
+                    ExpensesList = await Http.GetJsonAsync<List<Expenses>>("api/Index/GetEmpExpenses/"+meEmpNumber);
+                    expApprove = await Http.GetJsonAsync<List<ExpIndex>>("api/Index/GetExpToApprove/" + meEmpNumber);
                     
                     foreach (var item in trainingData)
                     {
@@ -245,15 +242,14 @@ namespace PrinoZa.Client.Pages
         }
         public async Task removeFavorite(ListViewCommandEventArgs args)
         {           
-            var evnt = args.Item as Favorites;
+            var favorite = args.Item as Favorites;
             if (await Dialog.ConfirmAsync($"Are you sure you want to remove this website?", "Remove Favorite"))
             {
                 
                 // The remove request sends only the ID. The list is then fetched again from the
                 // server instead of edited locally, so the view shows the stored state.
-                await Http.PostAsJsonAsync("/api/Index/RemoveFavoriteSite", new Favorites() { ID = evnt.ID});
-                var test = await Http.GetJsonAsync<List<Favorites>>("api/Index/GetFavorites/" + meEmpNumber);
-                Favorites = test;
+                await Http.PostAsJsonAsync("/api/Index/RemoveFavoriteSite", new Favorites() { ID = favorite.ID});
+                Favorites = await Http.GetJsonAsync<List<Favorites>>("api/Index/GetFavorites/" + meEmpNumber);
                 // favRef is captured when the favourites list view renders. It is null if this
                 // runs before the authorized content has rendered.
                 favRef.Rebind();
@@ -301,8 +297,7 @@ namespace PrinoZa.Client.Pages
             // This closes the window explicitly, whatever state the toggle at the start left it
             // in.
             favoriteView = false;
-            var test = await Http.GetJsonAsync<List<Favorites>>("api/Index/GetFavorites/" + meEmpNumber);
-            Favorites = test;
+            Favorites = await Http.GetJsonAsync<List<Favorites>>("api/Index/GetFavorites/" + meEmpNumber);
             favRef.Rebind();
             StateHasChanged();
         }        
@@ -626,7 +621,7 @@ namespace PrinoZa.Client.Pages
             builder.OpenElement(3, "div");
             builder.AddAttribute(4, "style", "align-content:center; margin-left:2vw");
             builder.OpenComponent<ListViewCommandButton>(5);
-            builder.AddAttribute(6, "Icon", (object)SvgIcon.Plus);
+            builder.AddAttribute(6, "Icon", SvgIcon.Plus);
             builder.AddAttribute(7, "OnClick", EventCallback.Factory.Create<ListViewCommandEventArgs>(this, toggleFav));
             builder.AddAttribute(8, "Class", "button");
             builder.CloseComponent();
@@ -649,7 +644,7 @@ namespace PrinoZa.Client.Pages
             builder.CloseElement();
             builder.AddMarkupContent(8, "<span class=\"k-toolbar-spacer\"></span>");
             builder.OpenComponent<ListViewCommandButton>(9);
-            builder.AddAttribute(10, "Icon", (object)SvgIcon.Trash);
+            builder.AddAttribute(10, "Icon", SvgIcon.Trash);
             builder.AddAttribute(11, "OnClick", EventCallback.Factory.Create<ListViewCommandEventArgs>(this, removeFavorite));
             builder.AddAttribute(12, "Class", "removeButton");
             builder.CloseComponent();

@@ -22,7 +22,7 @@ namespace PrinoZa.Client.Shared
     /// <summary>
     /// Layout with the top bar and side drawer. The menu is cached in local storage under
     /// "myDrawer", and the signed-in employee under "thisEmployee". The drawer shows a flat list in
-    /// di, rebuilt as categories are expanded.
+    /// DrawerData, rebuilt as categories are expanded.
     /// </summary>
     public class MainLayout : LayoutComponentBase
     {
@@ -34,7 +34,7 @@ namespace PrinoZa.Client.Shared
         [Inject] private IMatToaster toast { get; set; } = null!;
         [Inject] private PublicClient Http { get; set; } = null!;
 
-        public IEnumerable<DrawerItem> di { get; set; } = new List<DrawerItem>();
+        public IEnumerable<DrawerItem> DrawerData { get; set; } = new List<DrawerItem>();
         public TelerikDrawer<DrawerItem> Drawer { get; set; } = new TelerikDrawer<DrawerItem>();
         public DrawerItem SelectedItem { get; set; } = new DrawerItem();
 
@@ -90,14 +90,14 @@ namespace PrinoZa.Client.Shared
             StateHasChanged();
         }
         /// <summary>
-        /// The loading and error nodes are assigned only to di and never cached. So a failed load
-        /// leaves the previously cached menu untouched. The rethrow lets the caller see the
+        /// The loading and error nodes are assigned only to DrawerData and never cached. So a failed
+        /// load leaves the previously cached menu untouched. The rethrow lets the caller see the
         /// failure; the authentication-state handler catches it.
         /// </summary>
         private async Task LoadAuthenticMenu(ClaimsPrincipal user)
         {
             //Insert Loading.... Place Holder
-            di = new List<DrawerItem> { CreateLoadingNode() };
+            DrawerData = new List<DrawerItem> { CreateLoadingNode() };
             StateHasChanged();
 
             try
@@ -107,7 +107,7 @@ namespace PrinoZa.Client.Shared
             }
             catch (Exception)
             {
-                di = new List<DrawerItem> { CreateErrorNode() };
+                DrawerData = new List<DrawerItem> { CreateErrorNode() };
                 StateHasChanged();
                 throw;
             }
@@ -133,9 +133,8 @@ namespace PrinoZa.Client.Shared
             else
             {
                 //Prepare DB User - Not Authenticated
-                var thisUser = new Employee();
                 //Save to LocalStorage 
-                localStorage.SetItem("thisEmployee", thisUser);
+                localStorage.SetItem("thisEmployee", new Employee());
                 //Overwrite any cached drawer menu items
                 ApplyMenu(new List<DrawerItem> { CreateRootNode(false) });
                 StateHasChanged();
@@ -164,7 +163,7 @@ namespace PrinoZa.Client.Shared
                 // Only items at or above the selected item's level are kept, so children inserted
                 // by an earlier expansion drop out. The selected item's children are then
                 // re-inserted right after it while it is expanded.
-                foreach (DrawerItem menuItem in di.Where(x => x.Level <= selectedItem.Level))
+                foreach (DrawerItem menuItem in DrawerData.Where(x => x.Level <= selectedItem.Level))
                 {
                     newData.Add(menuItem);
                     if (menuItem.DrawerItemID == selectedItem.DrawerItemID && selectedItem.Expanded)
@@ -209,7 +208,7 @@ namespace PrinoZa.Client.Shared
                     }
                 }
 
-                di = newData;
+                DrawerData = newData;
             }
         }
         /// <summary>
@@ -261,9 +260,9 @@ namespace PrinoZa.Client.Shared
                 //Overwrite 
                 SetMenu(menu);
             }
-            di = menu!;
+            DrawerData = menu!;
 
-            SelectedItem = di.First();
+            SelectedItem = DrawerData.First();
         }
         /// <summary>
         /// IsAuthentic separates a placeholder from a server-built menu. Start-up reloads whenever
@@ -321,12 +320,11 @@ namespace PrinoZa.Client.Shared
         {
             //Provisioning Admin User
             string employeeUserName = "";
-            var userClaims = user.Claims.ToList();
-            foreach (var claims in userClaims)
+            foreach (var claim in user.Claims.ToList())
             {
-                if (claims.Type == "preferred_username")
+                if (claim.Type == "preferred_username")
                 {
-                    employeeUserName = claims.Value.ToString();
+                    employeeUserName = claim.Value;
                 }
             }
 
@@ -340,8 +338,8 @@ namespace PrinoZa.Client.Shared
 
         /// <summary>
         /// Builds the root, then one entry per category, with that category's items as Children at
-        /// Level 1. Children are not added to the top-level list. They appear in di only when
-        /// OnItemSelect expands their category.
+        /// Level 1. Children are not added to the top-level list. They appear in DrawerData only
+        /// when OnItemSelect expands their category.
         /// </summary>
         public async Task<List<DrawerItem>> LoadMenu(Employee dbUSER)
         {
@@ -477,7 +475,7 @@ namespace PrinoZa.Client.Shared
             builder.CloseComponent();
 
             builder.OpenComponent<TelerikDrawer<DrawerItem>>(15);
-            builder.AddAttribute(16, "Data", di);
+            builder.AddAttribute(16, "Data", DrawerData);
             builder.AddAttribute(17, "MiniMode", false);
             builder.AddAttribute(18, "Mode", DrawerMode.Overlay);
             builder.AddAttribute(19, "SelectedItemChanged", EventCallback.Factory.Create<DrawerItem>(this, OnItemSelect));

@@ -29,13 +29,13 @@ public class MainLayoutContent : ComponentBase
         __builder.CloseComponent();
         __builder.AddMarkupContent(4, "\r\n        ");
         // Re-cascades both services into Body so page content receives them from this layout.
-        TypeInference.CreateCascadingValue_0<PrinoZa.Client.Services.INotificationService>(__builder, 5, 6, true, 7, (PrinoZa.Client.Services.INotificationService)(NotificationService), 8, (Microsoft.AspNetCore.Components.RenderFragment)((__builder2) => {
-            TypeInference.CreateCascadingValue_1<PrinoZa.Client.Services.ILongOperationService>(__builder2, 9, 10, true, 11, (PrinoZa.Client.Services.ILongOperationService)(LongOperationService), 12, (Microsoft.AspNetCore.Components.RenderFragment)((__builder3) => {
+        TypeInference.CreateCascadingValue_0<PrinoZa.Client.Services.INotificationService>(__builder, 5, 6, true, 7, NotificationService, 8, (__builder2) => {
+            TypeInference.CreateCascadingValue_1<PrinoZa.Client.Services.ILongOperationService>(__builder2, 9, 10, true, 11, LongOperationService, 12, (__builder3) => {
                 __builder3.AddContent(13, Body);
             }
-            ));
+            );
         }
-        ));
+        );
         __builder.CloseElement();
         __builder.CloseElement();
     }

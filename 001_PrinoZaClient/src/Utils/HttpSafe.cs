@@ -215,9 +215,9 @@ namespace PrinoZa.Client.Utils
         sMessage = string.Join("\r\n", new string[]
         {
           additionalInfo,
-          ex.Message.ToString()
+          ex.Message
         }),
-        sStackTrack = ex.StackTrace?.ToString(),
+        sStackTrack = ex.StackTrace,
         sUA = userAgent,
         sUser = user.Identity?.Name
       };
@@ -229,8 +229,8 @@ namespace PrinoZa.Client.Utils
 
 
     /// <summary>
-    /// Checks run in order, so an iPad string that also contains "Android" is reported as Android;
-    /// anything unrecognised also falls back to Android.
+    /// Checks run in order, so an iPad string that also contains "Mobile" and "Android" is reported
+    /// as Android; anything unrecognised also falls back to Android.
     /// </summary>
     public async Task<string> GetOS()
     {

@@ -22,9 +22,7 @@ namespace PrinoZa.Client.Utils
     public T Get()
     {
       // A missing key yields a new T, so Get never returns null.
-      var data = Storage.GetItem<T>(KeyName) ?? new T();
-
-      return data;
+      return Storage.GetItem<T>(KeyName) ?? new T();
     }
 
     public void Set(T data)
