@@ -110,7 +110,8 @@ namespace PrinoZa.Client.Pages
 
         protected override async Task OnInitializedAsync()
         {
-            // Stop() is only reached if all four loads succeed; a failed request skips it.
+            // GetJsonAsync does not throw, so Stop() is reached even when a load fails and leaves
+            // its list null.
             longOperationService.Start();
 
             pageModel.AllStates = await httpClient.GetJsonAsync<List<States>>("/api/FieldTime/GetStates");

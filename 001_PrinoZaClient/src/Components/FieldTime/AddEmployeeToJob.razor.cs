@@ -53,9 +53,8 @@ namespace PrinoZa.Client.Components.FieldTime
         /// </summary>
         private async Task ReloadModel()
         {
-            var jobData = await httpClient.GetJsonAsync<List<Job_Model>>(
+            model = await httpClient.GetJsonAsync<List<Job_Model>>(
                         $"/api/FieldTime/GetNotEmpJobs/{pageModel.SelectedEmployeeId}");
-            model = jobData;
 
             gridRef.Rebind();
         }
@@ -81,7 +80,7 @@ namespace PrinoZa.Client.Components.FieldTime
             // If the selected employee is not in FilteredEmployees, this is null. Team and
             // TimeRecordTrade are then sent as null rather than failing here.
             var employee = pageModel.FilteredEmployees.FirstOrDefault(emp => emp.EmployeeID == pageModel.SelectedEmployeeId);
-            AddEmployeeToJobRequestModel model = new AddEmployeeToJobRequestModel()
+            AddEmployeeToJobRequestModel request = new AddEmployeeToJobRequestModel()
             {
                 EmployeeId = pageModel.SelectedEmployeeId,
                 JobNumber = jobNumber,
@@ -89,7 +88,7 @@ namespace PrinoZa.Client.Components.FieldTime
                 TimeRecordTrade = employee?.TimeRecordTrade,
                 TSShift = pageModel.FilterValueShift
             };
-            var response = await httpClient.PostAsJsonAsync("/api/FieldTime/AddEmployeeToJob", model);
+            var response = await httpClient.PostAsJsonAsync("/api/FieldTime/AddEmployeeToJob", request);
             if (response.IsSuccessStatusCode)
             {
                 // The body is a bare boolean. A 2xx response can still carry false when the add

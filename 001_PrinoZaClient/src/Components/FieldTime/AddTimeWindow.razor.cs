@@ -272,9 +272,7 @@ namespace PrinoZa.Client.Components.FieldTime
 
             var rules = new List<string>() { "Errors" };
 
-            var isvalid = fluentValidator.ValidateRuleSets(rules);
-
-            model.IsValid = isvalid;
+            model.IsValid = fluentValidator.ValidateRuleSets(rules);
         }
         private AddEditTimeGridViewModel GetAddEditModel(FieldTimeEmployeeViewModel employee)
         {

@@ -236,8 +236,7 @@ public class EditTimeWindow : ComponentBase
         {
             return pageModel.TradeOptions;
         }
-        var result = pageModel.TradeOptions.Where(trade => trade.UnionDesc == union).ToList();
-        return result;
+        return pageModel.TradeOptions.Where(trade => trade.UnionDesc == union).ToList();
     }
 
     /// <summary>
@@ -285,7 +284,7 @@ public class EditTimeWindow : ComponentBase
     /// </summary>
     private AddEditTimeGridViewModel GetAddEditModel(FieldTimeEmployeeViewModel employee)
     {
-        var result = new AddEditTimeGridViewModel()
+        return new AddEditTimeGridViewModel()
         {
             Adjustment = employee.Adjustment,
             ChangeOrder = employee.ChangeOrder,
@@ -331,8 +330,6 @@ public class EditTimeWindow : ComponentBase
             TSShift = employee.TSShift,
 
         };
-
-        return result;
     }
 
     #endregion
@@ -371,7 +368,7 @@ public class EditTimeWindow : ComponentBase
             builder.AddAttribute(231, "ActionTaken", EventCallback.Factory.Create<bool>(this, OnConfirmationForWarningsActionTaken));
             // The dialog lists the messages currently in the validation summary, which after the
             // two rule-set runs in UpsertTimecard holds the warning messages.
-            builder.AddAttribute(232, "ConfirmMessages", (IList<string>)validationSummary.ValidationMessages.ToList());
+            builder.AddAttribute(232, "ConfirmMessages", validationSummary.ValidationMessages.ToList());
             builder.CloseComponent();
         }
     }

@@ -36,9 +36,8 @@ public partial class EmployeeRatingsWindow
         {
             // Runs once, on first render; a later change to EmployeeId does not refetch. A zero or
             // negative id skips the call and leaves the grid empty.
-            var ratings = await httpClient.GetFromJsonAsync<List<Ratings>>($"api/FieldHiring/GetEmployeeRatings/{EmployeeId}");
             // A JSON null body would leave model null and reach the grid.
-            model = ratings!;
+            model = await httpClient.GetFromJsonAsync<List<Ratings>>($"api/FieldHiring/GetEmployeeRatings/{EmployeeId}");
         }
     }
     

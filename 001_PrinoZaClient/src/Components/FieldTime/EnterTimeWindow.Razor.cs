@@ -111,14 +111,14 @@ namespace PrinoZa.Client.Components.FieldTime
 			// ValidateRuleSets returns true when the named rule set has no failures. Both sets run
 			// after the field's Validated flag was cleared, so a changed value is judged with its
 			// flag off.
-			var areThereErrors = fluentValidator.ValidateRuleSets(new List<string> { "Errors" });
-			var areThereWarnings = fluentValidator.ValidateRuleSets(new List<string> { "Warnings" });
+			var isErrorValid = fluentValidator.ValidateRuleSets(new List<string> { "Errors" });
+			var isWarningValid = fluentValidator.ValidateRuleSets(new List<string> { "Warnings" });
 			// IsValid is true only when both rule sets pass. The warnings branch below may
 			// overwrite it.
-			currentPage.IsValid = areThereErrors && areThereWarnings;
+			currentPage.IsValid = isErrorValid && isWarningValid;
 
 
-			if (!areThereWarnings)
+			if (!isWarningValid)
 			{
 				getConfirmationForWarnings = true;
 				StateHasChanged();
@@ -350,7 +350,7 @@ namespace PrinoZa.Client.Components.FieldTime
 				builder.AddAttribute(221, "ActionTaken", EventCallback.Factory.Create<bool>(this, OnConfirmationForWarningsActionTaken));
 				// The dialog lists whatever the validation summary holds at render time. That is
 				// the output of the Warnings run just before the flag was set.
-				builder.AddAttribute(222, "ConfirmMessages", (IList<string>)validationSummary.ValidationMessages.ToList());
+				builder.AddAttribute(222, "ConfirmMessages", validationSummary.ValidationMessages.ToList());
 				builder.CloseComponent();
 			}
 		}

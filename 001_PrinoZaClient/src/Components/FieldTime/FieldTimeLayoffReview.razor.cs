@@ -59,7 +59,7 @@ namespace PrinoZa.Client.Components.FieldTime
             // pageModel points at the same object the parent passed in, so later edits such as
             // WindowMode are visible to the parent even before PageModelChanged fires.
             pageModel = PageModel;
-            thisGuyRightHere = localStorage.GetItem<PrinoZa.Shared.Models.Employee>("thisEmployee") ?? null;
+            thisGuyRightHere = localStorage.GetItem<PrinoZa.Shared.Models.Employee>("thisEmployee");
 
             layoffRatings = await httpClient.GetJsonAsync<List<Ratings>>("/api/FieldTime/GetRatings");
             model = new FieldTimeLayoffReviewModel

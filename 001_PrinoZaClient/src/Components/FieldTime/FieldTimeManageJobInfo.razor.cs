@@ -113,8 +113,7 @@ public class FieldTimeManageJobInfo : ComponentBase
             return;
         }
 
-        var assignment = newJobAssignment.UnassignedDate;
-        if (assignment.HasValue)
+        if (newJobAssignment.UnassignedDate.HasValue)
         {
             await dialogs.AlertAsync("Cannot change. Employee is not assigned to this job.", "Warning");
             return;
@@ -147,18 +146,18 @@ public class FieldTimeManageJobInfo : ComponentBase
 
             // Any field name other than the three edited columns throws; the outer finally still
             // clears inJobChange and stops the busy indicator.
-            string context = field switch
+            string question = field switch
             {
                 nameof(newJobAssignment.SelectedShift) => $"Change default shift to {newJobAssignment.SelectedShift}?",
                 nameof(newJobAssignment.TSTrade) => $"Change default trade to {newJobAssignment.TSTrade}?",
                 nameof(newJobAssignment.TSPerDiem) => $"Change default per diem setting to {newJobAssignment.TSPerDiem}?",
                 _ => throw new ArgumentOutOfRangeException(nameof(field)),
             };
-            var confirmMessage = await dialogs.ConfirmAsync(context, "Confirmation");
+            var confirmed = await dialogs.ConfirmAsync(question, "Confirmation");
 
             // On cancel the grid edit state is cleared so the cell leaves edit mode; the value
             // already written into the row by ValueChanged is not reverted here.
-            if (!confirmMessage)
+            if (!confirmed)
             {
                 await JobInfo_CloseEdit();
                 return;
@@ -195,7 +194,7 @@ public class FieldTimeManageJobInfo : ComponentBase
                         EmailModel emailObj = new()
                         {
                             AutoEmailClassId = 41,
-                            AutoEmailGroupClassId = 1,
+                            AutoEmailGroupClassId = (int)AutoEmailGroupClass.PayrollTradeChanged,
                             sSubject = string.Format(Resources.EmailTradeChanged_Subject, newJobAssignment.JobNumber, LISTEMPcontext.FullName),
 
                             sMessage = string.Format(

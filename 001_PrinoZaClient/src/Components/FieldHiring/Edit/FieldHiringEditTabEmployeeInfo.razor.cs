@@ -79,8 +79,7 @@ namespace PrinoZa.Client.Components.FieldHiring.Edit
             // This runs before the agreements request. Until both finish,
             // isLoadingSpecialAgreements stays true, so the grid's empty text reads as loading
             // rather than as no data.
-            var response = await httpClient.GetJsonAsync<bool>($"/api/FieldHiring/IsKeyFieldEmployee/{model.EmployeeID}");
-            isKeyFieldEmployee = response;
+            isKeyFieldEmployee = await httpClient.GetJsonAsync<bool>($"/api/FieldHiring/IsKeyFieldEmployee/{model.EmployeeID}");
 
             await LoadSpecialAgreements();
 
