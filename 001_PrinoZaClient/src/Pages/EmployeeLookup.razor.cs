@@ -75,9 +75,9 @@ public class EmployeeLookup : ComponentBase, IDisposable
     {
         get
         {
-            // Each stage starts from the previous stage's result. With no name, ID or job set,
-            // this returns Empty and the list shows nothing. Only a selected job or the
-            // key-employee box starts from the full Employees list.
+            // Each active stage narrows the previous stage's result. With no name, ID or job set,
+            // this returns Empty and the list shows nothing. An ID without a name, a selected job
+            // or the key-employee box starts from the full Employees list instead.
             if (!FilterByName) return Empty;
 
             // One token matches the start of either first or last name. With two or more tokens,
@@ -173,8 +173,7 @@ public class EmployeeLookup : ComponentBase, IDisposable
         {
             using (ShowLoader())
             {
-                var employees = await Http.GetJsonAsync<List<int>>($"/api/EmployeeLookup/GetJobEmployees/{jobNumber.Value}");
-                JobEmployees = employees;
+                JobEmployees = await Http.GetJsonAsync<List<int>>($"/api/EmployeeLookup/GetJobEmployees/{jobNumber.Value}");
             }
         }
         else JobEmployees = new List<int>();
@@ -189,8 +188,7 @@ public class EmployeeLookup : ComponentBase, IDisposable
             SelectedEmployee = await Http.GetJsonAsync<EmployeeFullInfo>($"/api/EmployeeLookup/GetEmployeeFullInfo/{employeeID}");
             // Ratings are requested with the ID returned in the full record. The view opens only
             // after both requests return.
-            var employeeRatings = await Http.GetJsonAsync<List<Ratings>>($"/api/FieldHiring/GetEmployeeRatings/{SelectedEmployee.EmployeeID}");
-            empRatings = employeeRatings;
+            empRatings = await Http.GetJsonAsync<List<Ratings>>($"/api/FieldHiring/GetEmployeeRatings/{SelectedEmployee.EmployeeID}");
             ShowView = true;
         }
     }

@@ -132,7 +132,7 @@ namespace PrinoZa.Client.Components.FieldGases
                         content.OpenElement(48, "div");
                         content.AddAttribute(49, "class", "col");
                         // These ids repeat those in the return window. This is allowed because the
-                        // switch below never renders both windows together.
+                        // enclosing switch never renders both windows together.
                         content.AddMarkupContent(50, "<label for=\"quantityInput\" class=\"label form-label\">Quantity:</label>\r\n                        ");
                         content.OpenElement(51, "input");
                         content.AddAttribute(52, "id", "quantityInput");
@@ -350,8 +350,7 @@ namespace PrinoZa.Client.Components.FieldGases
 
             // The whole list is replaced by the server result for the requested job rather than
             // merged into the old one.
-            var model = await httpClient.GetFromJsonAsync<IList<GasInventoryGridItemViewModel>>($"api/FieldGases/WhosGotGas/{jobNumber}");
-            data = model;
+            data = await httpClient.GetFromJsonAsync<IList<GasInventoryGridItemViewModel>>($"api/FieldGases/WhosGotGas/{jobNumber}");
 
             // Rebind makes the grid re-read the replaced data list. StateHasChanged then
             // re-renders this component, so the new list is also passed as the Data parameter.

@@ -313,8 +313,7 @@ namespace PrinoZa.Client.Components.FieldGases
             // request is still pending.
             this.mode = Mode.Grid;
 
-            var statusMsg = $"Updating request with gas receipt";
-            longOperationService.Start(statusMsg);
+            longOperationService.Start($"Updating request with gas receipt");
 
             var uri = "/api/FieldGases/GotGas";
             var model = new GotGasRequestModel()

@@ -35,7 +35,7 @@ namespace PrinoZa.Client.Components.FieldGases
 
         public int selectedJobNumber { get; set; } = 0;
 
-        public bool showAddGas {  get; set; } = false;
+        public bool showErrorWindow {  get; set; } = false;
         public Job_Model selectedJob { get; set; } = new Job_Model();
 
         private TelerikGrid<GasRequestGridItemViewModel>? gridRef;
@@ -92,11 +92,11 @@ namespace PrinoZa.Client.Components.FieldGases
         {
             WindowErrorMessage = errorMessage;
             // This flag controls the visibility of the error window.
-            showAddGas = true;
+            showErrorWindow = true;
         }
         public void CloseErrorWindow()
         {
-            showAddGas = false;
+            showErrorWindow = false;
             WindowErrorMessage = string.Empty;
         }
 
@@ -197,9 +197,9 @@ namespace PrinoZa.Client.Components.FieldGases
                 Status = theGridItem.Status
             };
 
-            var thisAdd = $"/api/FieldGases/Upsert";
+            var url = $"/api/FieldGases/Upsert";
 
-            int result = await httpClient.PostJsonAsync<int, UpsertFieldGasViewModel>(thisAdd, request);
+            int result = await httpClient.PostJsonAsync<int, UpsertFieldGasViewModel>(url, request);
 
             if (result > 0)
             {
@@ -227,7 +227,7 @@ namespace PrinoZa.Client.Components.FieldGases
             }
 
 
-            var thisAdd = $"/api/FieldGases/Upsert";
+            var url = $"/api/FieldGases/Upsert";
             UpsertFieldGasViewModel request = new UpsertFieldGasViewModel
             {
                 GRBatch = theGridItem.GRBatch,
@@ -245,7 +245,7 @@ namespace PrinoZa.Client.Components.FieldGases
                 ToPurchasing = theGridItem.ToPurchasing,
                 Status = GasRequestStatuses.New
             };
-            int result = await httpClient.PostJsonAsync<int, UpsertFieldGasViewModel>(thisAdd, request);
+            int result = await httpClient.PostJsonAsync<int, UpsertFieldGasViewModel>(url, request);
 
             if (result > 0)
             {

@@ -208,8 +208,7 @@ public partial class SpecialAgreementsGrid : ComponentBase
         // Only the "Errors" rule set is run, so rules in other rule sets do not block creation.
         // fluentValidator is assigned only after the create form has rendered, so this handler
         // works only while the Add window is open.
-        var isValid = fluentValidator!.ValidateRuleSets(new List<string> { "Errors" });
-        newSpecialAgreement.IsValid = isValid;
+        newSpecialAgreement.IsValid = fluentValidator!.ValidateRuleSets(new List<string> { "Errors" });
 
         if (!newSpecialAgreement.IsValid)
         {
