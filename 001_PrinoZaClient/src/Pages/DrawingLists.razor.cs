@@ -98,8 +98,8 @@ namespace PrinoZa.Client.Pages
                 };
 
         /// <summary>
-        /// This holds the radio group's current value. 4 means "All" and is set at the end of
-        /// OnInitializedAsync.
+        /// This holds the radio group's current value. 4 means "All" and is set by FilterRequests on
+        /// every job load and again at the end of OnInitializedAsync.
         /// </summary>
         public int selectStatus { get; set; }
 
@@ -622,8 +622,7 @@ namespace PrinoZa.Client.Pages
                 isLoadingData = true;
                 // The job number goes straight into the URL path. Example: job 1234 becomes
                 // /api/DWList/GetDrawingList/1234.
-                List<DrawingListsModel> results = await Http.GetJsonAsync<List<DrawingListsModel>>("/api/DWList/GetDrawingList/" + selectedJob.ToString());
-                listDWFull = results;
+                listDWFull = await Http.GetJsonAsync<List<DrawingListsModel>>("/api/DWList/GetDrawingList/" + selectedJob.ToString());
                 // Both fields refer to the same list after a load. StatusChange builds a new list
                 // for listDW, so filtering never changes listDWFull.
                 listDW = listDWFull;

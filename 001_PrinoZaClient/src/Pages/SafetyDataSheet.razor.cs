@@ -167,7 +167,7 @@ namespace PrinoZa.Client.Pages
             builder.CloseElement();
             builder.AddMarkupContent(66, "\r\n        <br>");
 
-            // Closes the inner container from 92 and then the page root from 90.
+            // Closes the inner container from 27 and then the page root from 25.
             builder.CloseElement();
             builder.CloseElement();
         }

@@ -157,8 +157,7 @@ namespace PrinoZa.Client.Pages
                 Type = 4;
             }
 
-            var wow = await Http.GetJsonAsync<SafetyIncidentReport>("/api/SafetyIncidents/CreateIncident/" + Type + "/" + newSelectedJob.Value.ToString() + "/" + loc + "/" + thisGuyRightHere.EmpNumber.ToString());
-            selectSIR = wow;
+            selectSIR = await Http.GetJsonAsync<SafetyIncidentReport>("/api/SafetyIncidents/CreateIncident/" + Type + "/" + newSelectedJob.Value.ToString() + "/" + loc + "/" + thisGuyRightHere.EmpNumber.ToString());
             allSIR.Add(selectSIR);
             await ReloadGrid();
 
@@ -375,8 +374,7 @@ namespace PrinoZa.Client.Pages
         private async Task ReloadGrid()
         {
             isLoadingData = true;
-            List<SafetyIncidentReport> wow = await Http.GetJsonAsync<List<SafetyIncidentReport>>("/api/SafetyIncidents/GetAllIncidents/" + FullUser.ToString() + "/" + thisGuyRightHere.EmpNumber.ToString());
-            allSIR = wow;
+            allSIR = await Http.GetJsonAsync<List<SafetyIncidentReport>>("/api/SafetyIncidents/GetAllIncidents/" + FullUser.ToString() + "/" + thisGuyRightHere.EmpNumber.ToString());
             listSIR = allSIR;
             FilterApps();
             isLoadingData = false;

@@ -1122,16 +1122,15 @@ namespace PrinoZa.Client.Pages
             }
             // Drops the data-URL prefix up to and including the first comma and decodes the rest.
             // For example, "data:image/jpeg;base64,AAAA" decodes "AAAA".
-            var base64 = Convert.FromBase64String(tempImage.Substring(tempImage.IndexOf(',') + 1));
+            var imageBytes = Convert.FromBase64String(tempImage.Substring(tempImage.IndexOf(',') + 1));
             IncidentEvidence ie = new IncidentEvidence();
             ie.IncidentID = thisReport.pkID;
             ie.EvidenceImageString = tempImage;
-            ie.EvidenceImage = base64;
+            ie.EvidenceImage = imageBytes;
             ie.EvidenceNote = tempNote;
             // The server returns the new row's id. It is stored on the item so that a later delete
             // of this item can name it.
-            int NewEvID = await Http.PostJsonAsync<int, IncidentEvidence>("/api/SafetyIncidents/InsertEvidence", ie);
-            ie.IncidentEvidenceID = NewEvID;
+            ie.IncidentEvidenceID = await Http.PostJsonAsync<int, IncidentEvidence>("/api/SafetyIncidents/InsertEvidence", ie);
             // A new list is assigned instead of changing the old one, so the list view gets a new
             // Data reference and re-renders with the added item.
             evidence = evidence.Concat(new[] { ie }).ToList();
@@ -1158,8 +1157,7 @@ namespace PrinoZa.Client.Pages
 
 
             // Replaces the whole evidence list with the server's current rows for this report.
-            var YourData = await Http.GetJsonAsync<List<IncidentEvidence>>("/api/SafetyIncidents/GetEvidence/" + thisReport.pkID);
-            evidence = YourData;
+            evidence = await Http.GetJsonAsync<List<IncidentEvidence>>("/api/SafetyIncidents/GetEvidence/" + thisReport.pkID);
         }
         private void PhotoClick(IncidentEvidence evidence)
         {

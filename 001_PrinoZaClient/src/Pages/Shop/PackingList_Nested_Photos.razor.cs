@@ -46,8 +46,7 @@ namespace PrinoZa.Client.Pages.Shop
         {
             using var loader = Parent.Parent.ShowLoader(true);
 
-            var filesResponse = await Http.GetJsonAsync<List<string>>($"api/SharePointFileService/GetPackingPhotos/{JobNumber}/{PackNo}");
-            files = filesResponse;
+            files = await Http.GetJsonAsync<List<string>>($"api/SharePointFileService/GetPackingPhotos/{JobNumber}/{PackNo}");
             isLoaded = true;
             // Hidden once the file list is in, before any thumbnail is requested, so the page is
             // usable while images load.
