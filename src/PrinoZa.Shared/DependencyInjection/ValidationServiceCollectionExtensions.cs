@@ -4,7 +4,7 @@ using PrinoZa.Shared.Models.FieldTime;
 
 namespace PrinoZa.Shared.DependencyInjection
 {
-    public static class ValidationMiddleware
+    public static class ValidationServiceCollectionExtensions
     {
         /// <summary>
         /// Registers every validator in the assembly that holds AddEditTimeGridViewModel, so new
